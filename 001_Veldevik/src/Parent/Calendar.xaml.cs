@@ -1,0 +1,158 @@
+using Veldevik.Models;
+using Newtonsoft.Json;
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Veldevik.Parent
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Calendar : ContentPage
+    {
+        ObservableCollection<CalendarListModel> Holidays = new ObservableCollection<CalendarListModel>();
+        DateTime today;
+        public Calendar()
+        {
+            InitializeComponent();
+            GetCalendar();
+            // GetCalendar is async void and returns at its first await, so today is set before any
+            // server response arrives.
+            today = DateTime.Now;
+        }
+
+        private async void GetCalendar()
+        {
+            try
+            {
+                // The session details are serialized as the request body, so the active student
+                // must be set before the first fetch.
+                SelectedChildData.SessionDetails.ActiveStudentId = SelectedChildData.SelectedChild.StudentID;
+                HttpFactory http = new HttpFactory();
+                // Only the first calendar returned is used; an empty list throws, the catch
+                // swallows it, and the page stays empty.
+                var calendar = (await http.GetDataAsync<System.Collections.Generic.List<CalendarModel>>("PortalCalendarList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails)))[0];
+                // The detail request sends this calendar ID inside the session, so GetCalendarList
+                // must run only after it is stored.
+                SelectedChildData.SessionDetails.StudentCalendarID = calendar.CalendarID;
+
+                GetCalendarList();
+            }
+
+            catch (Exception)
+            {
+            }
+        }
+
+        private async void GetCalendarList()
+        {
+            try
+            {
+                HttpFactory http = new HttpFactory();
+                foreach (var data in await http.GetDataAsync<System.Collections.Generic.List<CalendarListModel>>("PortalCalendarDetailList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails)))
+                {
+                    // Days without a comment are left out, so only annotated days are listed.
+                    if (data.Comments != null)
+                    {
+                        Holidays.Add(data);
+                    }
+
+                }
+
+                // OrderBy is lazy and yields a new sequence, so the list shows a sorted snapshot;
+                // items added to Holidays afterwards do not reach the view. Entries with no Date
+                // sort first.
+                HolidayList.ItemsSource = Holidays.OrderBy(data => data.Date);
+            }
+
+            catch (Exception)
+            {
+            }
+        }
+
+        void ToolbarItem_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                string commandparameter = (sender as ToolbarItem).CommandParameter as string;
+                if (commandparameter == "Profile")
+                {
+                    Navigation.PushAsync(new ProfilePage());
+                }
+                else if (commandparameter == "Calendar")
+                {
+                    // This pushes a new copy of this page, which fetches the calendar again.
+                    Navigation.PushAsync(new Calendar());
+                }
+                else if (commandparameter == "Attendance")
+                {
+                    Navigation.PushAsync(new Attendance());
+                }
+                else if (commandparameter == "Achievement")
+                {
+                    Navigation.PushAsync(new Achievements());
+                }
+                else if (commandparameter == "Address")
+                {
+                    Navigation.PushAsync(new Address());
+                }
+                else if (commandparameter == "Fee")
+                {
+                    Navigation.PushAsync(new Fee());
+                }
+                else if (commandparameter == "Exam")
+                {
+                    Navigation.PushAsync(new Exam());
+                }
+                else if (commandparameter == "Diary")
+                {
+                    Navigation.PushAsync(new Diary());
+                }
+                else if (commandparameter == "Report Card")
+                {
+                    Navigation.PushAsync(new Grades());
+                }
+                else if (commandparameter == "Grade")
+                {
+                    Navigation.PushAsync(new Grade());
+                }
+                else if (commandparameter == "Health")
+                {
+                    Navigation.PushAsync(new Health());
+                }
+                else if (commandparameter == "Homework")
+                {
+                    Navigation.PushAsync(new Homework());
+                }
+                else if (commandparameter == "Pocket Money")
+                {
+                    Navigation.PushAsync(new PocketMoney());
+                }
+                else
+                {
+                    DisplayAlert("Error", "Invalid Operation", "Ok");
+                }
+            }
+
+            catch (Exception)
+            {
+            }
+        }
+
+        void HolidayList_ItemSelected(System.Object sender, Xamarin.Forms.SelectedItemChangedEventArgs e)
+        {
+            try
+            {
+                var data = e.SelectedItem as CalendarListModel;
+                // A null Date gives "--" as the alert title, since null parts concatenate as empty
+                // strings.
+                var t1 = data.Date?.Day + "-" + data.Date?.Month + "-" + data.Date?.Year;
+                (sender as ListView).SelectedItem = null;
+                DisplayAlert(t1, data.Comments, "Ok");
+            }
+            catch (Exception)
+            { }
+        }
+    }
+}

@@ -1,0 +1,95 @@
+using Veldevik.Models;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Veldevik.Parent
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Communication : ContentPage
+	{
+        List<CommunicationModel> communication = new List<CommunicationModel>();
+        public Communication ()
+		{
+			InitializeComponent ();
+            // Setting "All" here fires SelectedIndexChanged while the list is still empty, so
+            // nothing is shown until the load finishes.
+            CommunicationStatus.SelectedItem = "All";
+        }
+
+        protected override void OnAppearing()
+        {
+            GetAchievements();
+        }
+
+        private async void GetAchievements()
+        {
+            try
+            {
+                // The list is fetched again on every appearance, so edits made on the add/edit
+                // page show on return.
+                communication = await new HttpFactory().GetDataAsync<List<CommunicationModel>>("PortalComplaintList",
+                    "LoginSessionDetails", "fetch",
+                    JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
+                // This shows the full list even when the picker is set to Open or Resolved.
+                CommunicationList.ItemsSource = communication;
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private void btnAdd_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                Navigation.PushAsync(new CommunicationAddEdit("insert"));
+            }catch(Exception)
+            {
+
+            }
+        }
+
+        private void Edit_TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        {
+            try
+            {
+                // The tapped row's model comes through CommandParameter, which is bound to the
+                // whole item.
+                var data = (e as TappedEventArgs).Parameter as CommunicationModel;
+                Navigation.PushAsync(new CommunicationAddEdit(data));
+            }catch(Exception)
+            {
+
+            }
+        }
+
+        private void CommunicationStatus_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            try
+            {
+                var Picker = (Picker)sender;
+                string Value = Picker.SelectedItem as string;
+                if (Value == "Open")
+                {
+                    // An empty Status counts as Open, matching the XAML trigger that shows an
+                    // empty status as "Open" in red.
+                    CommunicationList.ItemsSource = communication.FindAll(data => data.Status == Value || data.Status == "");
+                }
+                else if(Value=="Resolved")
+                {
+                    CommunicationList.ItemsSource = communication.FindAll(data => data.Status == Value);
+                }else if(Value=="All" && communication.Count!=0)
+                {
+                    CommunicationList.ItemsSource = communication;
+                }
+            }
+            catch(Exception)
+            {
+
+            }
+        }
+    }
+}

@@ -1,0 +1,200 @@
+using Veldevik.Models;
+using Veldevik.Parent;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+namespace Veldevik.Parent
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CommunicationAddEdit : ContentPage
+    {
+        string mode = "";
+        CommunicationModel comm = new CommunicationModel();
+        List<ComplaintsOn> communicationList = new List<ComplaintsOn>();
+        /// <summary>
+        /// Opens an existing complaint for editing, and saving sends an update.
+        /// </summary>
+        public CommunicationAddEdit(CommunicationModel communication)
+        {
+            InitializeComponent();
+            // GetComplaintsOn returns at its first await, so mode is normally set before the
+            // lookup finishes and SetCommunication runs.
+            GetComplaintsOn(communication); mode = "update";
+        }
+
+        /// <summary>
+        /// Expects "insert" for a new complaint, or "update".
+        /// </summary>
+        public CommunicationAddEdit(string mode)
+        {
+            InitializeComponent(); GetComplaintsOn(null);
+            this.mode = mode;
+
+           
+        }
+        private void SetCommunication(CommunicationModel communication)
+        {
+            
+            try
+            {
+                if (communication != null)
+                {
+                    comm.ComplainerName = communication.ComplainerName;
+                    comm.ComplaintDate = communication.ComplaintDate;
+                    comm.Description = communication.Description;
+                    comm.Email = communication.Email;
+                    comm.PhoneNumber = communication.PhoneNumber;
+                    comm.Status = communication.Status;
+                    comm.DetailID = communication.ComplaintOnID;
+                    // Single throws when no entry or more than one entry matches the ID. The catch
+                    // below then skips the binding, and the form shows no values.
+                    ComplaintsOn ch = communicationList.Single(data => data.DetailID == communication.ComplaintOnID);
+                    // Assigning SelectedItem raises SelectedIndexChanged, which copies the entry's
+                    // DetailID into comm.ComplaintOnID.
+                    ExamListPicker.SelectedItem = ch;
+                    // The comparison ignores case. A resolved complaint keeps its description and
+                    // subject read-only. A null Status throws here and skips the binding.
+                    if (communication.Status.ToLowerInvariant() == "resolved")
+                    {
+                        Description.IsEnabled = false;
+                        ExamListPicker.IsEnabled = false;
+                    }
+                    else
+                    {
+                        Description.IsEnabled = true;
+                        ExamListPicker.IsEnabled = true;
+                    }
+                }
+                else
+                {
+                    comm.ComplainerName = SelectedChildData.SessionDetails.LoginUserName;
+                    comm.ComplaintDate = DateTime.Now;
+                    comm.Description = "";
+                    // An empty or missing father email shows as "---". The phone check below
+                    // treats only null as missing, so an empty string is shown as it is.
+                    if (SelectedChildData.SelectedChild.FatherEmail == null || SelectedChildData.SelectedChild.FatherEmail == "")
+                    {
+                        comm.Email = "---";
+                    }
+                    else
+                    {
+                        comm.Email = SelectedChildData.SelectedChild.FatherEmail;
+                    }
+
+                    if (SelectedChildData.SelectedChild.FatherMobile == null)
+                    {
+                        comm.PhoneNumber = "---";
+                    }
+                    else
+                    {
+                        comm.PhoneNumber = SelectedChildData.SelectedChild.FatherMobile;
+                    }
+
+
+
+                    comm.Status = "";
+
+                }
+                CommunicationContainer.BindingContext = comm;
+            }
+            catch (System.Exception ex)
+            {
+            }
+        }
+        private async void GetComplaintsOn(CommunicationModel communicationmodel)
+        {
+            try
+            {
+                HttpFactory httpFactory = new HttpFactory();
+                // These session fields are changed on the shared session object itself, and are
+                // serialized as the lookup request's criteria.
+                SelectedChildData.SessionDetails.IsYearDependant = false;
+                SelectedChildData.SessionDetails.LookupCriteria = "Complaint On";
+                List<ComplaintsOn> cmp = await httpFactory.GetDataAsync<List<Models.ComplaintsOn>>("PortalLookUpDetailList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
+                communicationList = cmp;
+                ExamListPicker.ItemsSource = communicationList;
+                // This must run after communicationList is filled, because SetCommunication looks
+                // the complaint's subject up in that list.
+                SetCommunication(communicationmodel);
+            }
+            catch (System.Exception ex)
+            {
+
+            }
+        }
+        private async void btnSave_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+
+                
+                // Whatever the form showed, the name, phone and email sent to the service always
+                // come from the current session and child. The phone comes from EmergencyContact,
+                // not FatherMobile.
+                comm.SchoolID = SelectedChildData.SessionDetails.SchoolID;
+                comm.CreatedBy = SelectedChildData.SessionDetails.LoginName;
+                comm.SchoolYearID = SelectedChildData.SessionDetails.SchoolYearID;
+                comm.ParentID = SelectedChildData.SessionDetails.ParentId;
+                comm.ComplainerName = SelectedChildData.SessionDetails.LoginUserName;
+                comm.PortalKey = SelectedChildData.SessionDetails.OrgCode;
+                comm.PhoneNumber = SelectedChildData.SelectedChild.EmergencyContact;
+                comm.Email = SelectedChildData.SessionDetails.LoginUserEmail;
+                // Only "update" and "insert" reach the service, in any letter case. Any other mode
+                // makes Save do nothing.
+                if (mode.ToLowerInvariant() == "update")
+                {
+                     
+                    HttpFactory httpFactory = new HttpFactory();
+                    var data = await httpFactory.GetDataAsync<CommunicationModel>("PortalComplaint", "", "update", JsonConvert.SerializeObject(comm));
+                    await DisplayAlert("Comunication", "Communication updated successfully", "Ok");
+                    await Navigation.PopAsync();
+                }
+                else if (mode.ToLowerInvariant() == "insert")
+                {
+                     
+                    // A new complaint is always stored with the status "Open".
+                    comm.Status = "Open";
+                    HttpFactory httpFactory = new HttpFactory();
+                    var data = await httpFactory.GetDataAsync<CommunicationModel>("PortalComplaint", "", "insert", JsonConvert.SerializeObject(comm));
+                    await DisplayAlert("Comunication", "Communication added successfully", "Ok");
+                    await Navigation.PopAsync();
+                }
+            }
+            catch (System.Exception ex)
+            {
+
+            }
+        }
+
+        private void btnCancel_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                Navigation.PopAsync();
+            }
+            catch (Exception ex)
+            {
+
+            }
+        }
+
+        private void ExamListPicker_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            try
+            {
+                // The "as" cast gives null for an item that is not a ComplaintsOn. The DetailID
+                // read then throws and is swallowed, leaving ComplaintOnID unchanged.
+                var first = ((Picker)sender).SelectedItem as ComplaintsOn;
+                comm.ComplaintOnID = first.DetailID;
+            }
+            catch (Exception ex)
+            {
+
+            }
+
+        }
+    }
+}

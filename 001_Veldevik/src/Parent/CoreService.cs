@@ -1,0 +1,42 @@
+using System;
+using System.Threading.Tasks;
+using System.Collections.Generic;
+using Veldevik.Models;
+using Newtonsoft.Json;
+
+namespace Veldevik.Parent
+{
+    class CoreService
+    {
+        public async Task<List<PortalParentCommunication>> GetPortalParentChartList(ParentCommunicationCriteria criteria)
+        {
+            // Request or deserialization failures reach the caller unchanged; the catch only
+            // rethrows.
+            try
+            {
+                var HttpFactory = new HttpFactory();
+                // The first name sent is "PortalParentCommunicationList" and the second
+                // "PortalParentCommunication", so renaming the model class changes both.
+                return await HttpFactory.GetDataAsync<List<PortalParentCommunication>>(nameof(PortalParentCommunication) + "List", nameof(PortalParentCommunication), "fetch", JsonConvert.SerializeObject(criteria));
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+        public async Task<List<TeacherInformation>> GetPortalTeacherList(ParentCommunicationCriteria criteria)
+        {
+            try
+            {
+                var HttpFactory = new HttpFactory();
+                // The criteria are sent as JSON text.
+                return await HttpFactory.GetDataAsync<List<TeacherInformation>>("TeacherInformationList", nameof(PortalTeacherInformationCriteria), "fetch", JsonConvert.SerializeObject(criteria));
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+
+    }
+}

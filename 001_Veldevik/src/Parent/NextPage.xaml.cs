@@ -1,0 +1,94 @@
+using Veldevik.Models;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using Veldevik;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Veldevik.Parent
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class NextPage : ContentPage
+    {
+        ForgotPasswordModel NextPasswordModel = new ForgotPasswordModel();
+
+        public class OTPOption
+        {
+            public EOtpType Option { get; set; }
+            public string Description { get; set; }
+        }
+
+        ForgotPasswordModel forgotPasswordModel = new ForgotPasswordModel();
+        LoginSessionDetails details = new LoginSessionDetails();
+        List<OTPOption> sendOTPOption = new List<OTPOption>();
+        public NextPage(ForgotPasswordModel forgotPasswordModel)
+        {
+            InitializeComponent();
+            NextPasswordModel = forgotPasswordModel;
+            forgotPasswordModel.Logintype = ELoginType.ForgotPassword;
+            forgotPasswordModel.OtpType = EOtpType.Mobile;
+            TopStack.BackgroundColor = Color.FromHex(Configuration.TOP_STACK_COLOR);
+            SchoolName.Text = Configuration.SCHOOL_NAME;
+            SchoolName.TextColor = Color.FromHex(Configuration.SCHOOL_NAME_TEXT_COLOR);
+            SchoolIcon.Source = ImageSource.FromFile(Configuration.SCHOOL_ICON);
+            OTPLayout.IsVisible = true;
+            Start();
+        }
+
+        public async void Start()
+        {
+            try
+            {
+                forgotPasswordModel = NextPasswordModel;
+                HttpFactory httpClient = new HttpFactory();
+                details = await httpClient.GetDataAsync<LoginSessionDetails>("LoginSessionDetails", "LoginInfo", "FetchWithStringType", JsonConvert.SerializeObject(forgotPasswordModel));
+                if (details != null)
+                {
+                    if (!details.MobileNumber.Equals(string.Empty) || !details.Email.Equals(string.Empty))
+                    {
+                        OTPLayout.IsVisible = true;
+                        forgotPasswordModel.MobileNumber = details.MobileNumber;
+                        forgotPasswordModel.Email = details.Email;
+                        OTPLayout.BindingContext = forgotPasswordModel;
+                        if (!details.MobileNumber.Equals(""))
+                        {
+                            sendOTPOption.Add(new OTPOption { Option = EOtpType.Mobile, Description = details.MobileNumber });
+                        }
+                        if (!details.Email.Equals(""))
+                        {
+                            sendOTPOption.Add(new OTPOption { Option = EOtpType.Email, Description = details.Email });
+                        }
+                        PickerSendOTPTo.ItemsSource = sendOTPOption;
+                        PickerSendOTPTo.SelectedItem = sendOTPOption[0];
+                    }
+
+                }
+            }
+            catch (Exception)
+            { }
+        }
+
+        private void OrgCode_Focused(object sender, FocusEventArgs e)
+        {
+            LoginContainer.Margin = new Thickness(0, 0, 0, 300);
+
+        }
+        private async void BtnSendOTP_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new SendOTPPage(forgotPasswordModel));
+        }
+
+        private void PickerSendOTPTo_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            try
+            {
+                var selectedItem = (sender as Picker).SelectedItem as OTPOption;
+                forgotPasswordModel.OtpType = selectedItem.Option;
+            }
+            catch (Exception)
+            { }
+        }
+    }
+}
