@@ -7,6 +7,8 @@ using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Entry), typeof(Veldevik.Parent.App.Droid.RoundedEntryRendererAndroid))]
+
 namespace   Veldevik.Parent.App.Droid
 {
     /// <summary>

@@ -2,10 +2,11 @@ using System;
 using Android.Content;
 using Android.Graphics;
 using Android.OS;
-using Android.Provider;
 using Veldevik.Parent;
 
 using Xamarin.Forms.Platform.Android;
+
+[assembly: Xamarin.Forms.Dependency(typeof(Veldevik.Parent.App.Droid.ShareImageClass))]
 
 namespace Veldevik.Parent.App.Droid
 {

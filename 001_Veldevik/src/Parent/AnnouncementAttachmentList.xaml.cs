@@ -1,6 +1,5 @@
 using Veldevik.Models;
 using Newtonsoft.Json;
-using Plugin.LatestVersion.Abstractions;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;

@@ -62,7 +62,7 @@ namespace Veldevik.Parent
         {
             // The tile's MenuText must exactly match one of these case labels, including case and
             // spaces, or the default alert is shown.
-            var id = (sender as ImageButton).MenuText;
+            var id = (sender as App.ImageButton).MenuText;
             try
             {
                 switch (id)

@@ -30,7 +30,7 @@ namespace Veldevik.Parent
             {
                 var HttpFactory = new HttpFactory();
                 // The criteria are sent as JSON text.
-                return await HttpFactory.GetDataAsync<List<TeacherInformation>>("TeacherInformationList", nameof(PortalTeacherInformationCriteria), "fetch", JsonConvert.SerializeObject(criteria));
+                return await HttpFactory.GetDataAsync<List<TeacherInformation>>("TeacherInformationList", nameof(ParentCommunicationCriteria), "fetch", JsonConvert.SerializeObject(criteria));
             }
             catch (Exception)
             {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Veldevik.Models;
-using Veldevik.Parent.Child;
+using PaymentGateway = Veldevik.Parent.Child.PaymentGateway;
 using Newtonsoft.Json;
 using Paynetz.model;
 using Xamarin.Forms;

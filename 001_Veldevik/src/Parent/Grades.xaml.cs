@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 using Veldevik.Parent.App;
 using Plugin.LatestVersion;
 using Veldevik.Models;
-using Veldevik.Parent.Templates;
 using Newtonsoft.Json;
 
 namespace Veldevik.Parent

@@ -1,5 +1,4 @@
 using CarouselView.FormsPlugin.Abstractions;
-using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Veldevik.Parent.Services;
 using Plugin.LatestVersion;
 using Plugin.SecureStorage;
 using System;

@@ -1,5 +1,4 @@
 using Veldevik.Models;
-using Veldevik.Parent.Parent.ParentDashboard;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Veldevik.Common;
 using Veldevik.Models;
 using Newtonsoft.Json;
 using System;

@@ -1,6 +1,3 @@
-using Veldevik.DataAccess;
-using Veldevik.Helpers;
-using Veldevik.Localization;
 using Veldevik.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

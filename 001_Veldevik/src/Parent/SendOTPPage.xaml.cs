@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Newtonsoft.Json;
 using Xamarin.Forms.Xaml;
 using Veldevik.Models;
-using Microsoft.AppCenter.Analytics;
 
 namespace Veldevik.Parent
 {

@@ -244,6 +244,40 @@ namespace Paynetz.model
         }
 
         /// <summary>
+        /// Asks the gateway for this transaction's status and reads its answer, the attributes of
+        /// one VerifyOutput element; an unknown transaction comes back with Status "NODATA".
+        /// </summary>
+        public PaynetzResponse ValidateResponse()
+        {
+            String url = config.GetStatusUrl() + "?merchantid=" + EncodeParam(config.Login) + "&merchanttxnid=" + EncodeParam(TransactionId)
+                + "&amt=" + EncodeParam(Amount) + "&tdate=" + EncodeParam(TransactionDate);
+            String answer;
+            using (WebClient client = new WebClient())
+            {
+                answer = client.DownloadString(url);
+            }
+            XElement output = GetElement(XDocument.Parse(answer), "VerifyOutput");
+            Func<String, String> value = name => output?.Attribute(name)?.Value;
+            return new PaynetzResponse
+            {
+                Status = value("VERIFIED") ?? "NODATA",
+                TransactionId = value("MerchantTxnID"),
+                AtomTxnId = value("atomtxnId"),
+                TxnDate = value("TxnDate"),
+                BankTxnId = value("BID"),
+                Discriminator = value("discriminator"),
+                BankName = value("bankname"),
+                CardNumber = value("CardNumber"),
+                MerchantID = value("MerchantID"),
+                Amount = value("AMT"),
+                Surcharge = value("surcharge"),
+                Udf9 = value("udf9"),
+                Reconstatus = value("reconstatus"),
+                sdt = value("sdt")
+            };
+        }
+
+        /// <summary>
         /// Returns the first element in document order whose local name matches, ignoring
         /// namespace, or null if none does.
         /// </summary>

@@ -27,10 +27,12 @@ namespace Paynetz.model
         public static int PROD_MODE_SINGLE = 0;
         public static int PROD_MODE_MULTI = 1;
 
-        private static string RU_MODE_UAT = "https://paynetzuat.atomtech.in/mobilesdk/param";
-        private static string RU_MODE_LIVE = "https://paynetz.atomtech.in/mobilesdk/param";
-        private static string URL_MODE_UAT = "https://paynetzuat.atomtech.in/paynetz/epi/fts";
-        private static string URL_MODE_LIVE = "https://payment.atomtech.in/paynetz/epi/fts";
+        public static string RU_MODE_UAT = "https://paynetzuat.atomtech.in/mobilesdk/param";
+        public static string RU_MODE_LIVE = "https://paynetz.atomtech.in/mobilesdk/param";
+        public static string URL_MODE_UAT = "https://paynetzuat.atomtech.in/paynetz/epi/fts";
+        public static string URL_MODE_LIVE = "https://payment.atomtech.in/paynetz/epi/fts";
+        public static string STATUS_URL_MODE_UAT = "https://paynetzuat.atomtech.in/paynetz/vfts";
+        public static string STATUS_URL_MODE_LIVE = "https://payment.atomtech.in/paynetz/vfts";
 
         public PaynetzConfig()
         {
@@ -69,6 +71,14 @@ namespace Paynetz.model
                 return URL_MODE_LIVE;
             }
             return URL_MODE_UAT;
+        }
+
+        /// <summary>
+        /// Same fallback as GetRu: only MODE_LIVE selects the live status address.
+        /// </summary>
+        public string GetStatusUrl()
+        {
+            return Mode == MODE_LIVE ? STATUS_URL_MODE_LIVE : STATUS_URL_MODE_UAT;
         }
 
         /// <summary>
