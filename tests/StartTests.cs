@@ -11,7 +11,7 @@ namespace Veldevik.Tests
         [Fact]
         public void TheMainActivityShowsTheLoginPageAndRefusesEmptyFields()
         {
-            var phone = new TestPhone();
+            using var phone = new TestPhone();
 
             Assert.Contains("Veldevik School", phone.Screen);
             Assert.Contains("Entry \"Org code\"", phone.Screen);
@@ -34,7 +34,7 @@ namespace Veldevik.Tests
         [Fact]
         public void ShareWritesThePictureToDownloadsAndStartsTheChooser()
         {
-            var phone = new TestPhone();
+            using var phone = new TestPhone();
             byte[] png = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 0x0D, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 1, 0, 0, 0, 1, 8, 2, 0, 0, 0, 0x90, 0x77, 0x53, 0xDE,
                 0, 0, 0, 0x0C, 0x49, 0x44, 0x41, 0x54, 0x08, 0xD7, 0x63, 0xF8, 0xCF, 0xC0, 0, 0, 0x03, 0x01, 0x01, 0, 0x18, 0xDD, 0x8D, 0xB0, 0, 0, 0, 0, 0x49, 0x45, 0x4E, 0x44, 0xAE, 0x42, 0x60, 0x82 };
 

@@ -103,7 +103,7 @@ namespace Xamarin.Forms
 
             /// <summary>Android opens an address by starting a VIEW intent.</summary>
             public void OpenUriAction(Uri uri) =>
-                Context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(uri.ToString())));
+                Context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(uri.OriginalString)));
 
             public void StartTimer(TimeSpan interval, Func<bool> callback) => loop.StartTimer(interval, callback);
 

@@ -104,7 +104,8 @@ namespace Xamarin.Forms.Platform.Android
                     case "show":
                         break;
                     case "tap":
-                        Loop.Run(() => Find(rest).Act(null));
+                        Target tapped = Find(rest);
+                        Loop.Run(() => tapped.Act(null));
                         break;
                     case "type":
                     case "pick":

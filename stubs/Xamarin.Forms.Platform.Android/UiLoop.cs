@@ -19,12 +19,13 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         readonly object gate = new object();
-        readonly Queue<(SendOrPostCallback callback, object state)> queue = new Queue<(SendOrPostCallback, object)>();
+        readonly Queue<(SendOrPostCallback callback, object state, bool fromTimer)> queue = new Queue<(SendOrPostCallback, object, bool)>();
         readonly List<Timer> timers = new List<Timer>();
         readonly Stopwatch clock = Stopwatch.StartNew();
         TimeSpan skipped;
         int operations;
         Thread thread;
+        bool runningTimer;
 
         /// <summary>How long pending async work may go quiet before the app counts as idle.</summary>
         public TimeSpan QuietLimit { get; set; } = TimeSpan.FromSeconds(3);
@@ -42,7 +43,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             lock (gate)
             {
-                queue.Enqueue((d, state));
+                queue.Enqueue((d, state, runningTimer && !IsInvokeRequired));
                 Monitor.PulseAll(gate);
             }
         }
@@ -89,11 +90,11 @@ namespace Xamarin.Forms.Platform.Android
                 TimeSpan lastWork = clock.Elapsed;
                 while (true)
                 {
-                    if (RunOne())
-                    {
+                    bool? ran = RunOne();
+                    if (ran == true)
                         lastWork = clock.Elapsed;
+                    if (ran != null)
                         continue;
-                    }
                     if (Volatile.Read(ref operations) <= 0 || clock.Elapsed - lastWork >= QuietLimit)
                         return;
                     WaitForWork(QuietLimit - (clock.Elapsed - lastWork));
@@ -109,7 +110,7 @@ namespace Xamarin.Forms.Platform.Android
             {
                 while (Now < deadline)
                 {
-                    if (RunOne())
+                    if (RunOne() != null)
                         continue;
                     TimeSpan next = NextTimerDue() ?? deadline;
                     if (next > deadline) next = deadline;
@@ -163,24 +164,27 @@ namespace Xamarin.Forms.Platform.Android
             }
         }
 
-        bool RunOne()
+        /// <summary>Runs one piece of posted work (true), or a due timer or work it posted (false); null when there is none.</summary>
+        bool? RunOne()
         {
             SendOrPostCallback callback = null;
             object state = null;
             Timer timer = null;
+            bool fromTimer = true;
             lock (gate)
             {
                 if (queue.Count > 0)
                 {
-                    (callback, state) = queue.Dequeue();
+                    (callback, state, fromTimer) = queue.Dequeue();
                 }
                 else
                 {
                     timer = timers.Where(t => t.Due <= Now).OrderBy(t => t.Due).FirstOrDefault();
-                    if (timer == null) return false;
+                    if (timer == null) return null;
                     timers.Remove(timer);
                 }
             }
+            runningTimer = fromTimer;
             try
             {
                 if (callback != null)
@@ -200,7 +204,11 @@ namespace Xamarin.Forms.Platform.Android
             {
                 Crashed?.Invoke(e);
             }
-            return true;
+            finally
+            {
+                runningTimer = false;
+            }
+            return !fromTimer;
         }
     }
 }

@@ -18,11 +18,11 @@ namespace Veldevik.Parent
         public SendOTPPage(ForgotPasswordModel forgotPasswordModel)
         {
             InitializeComponent();
+            OTP.BindingContext = forgotPasswordModel;
             NextPasswordModel = forgotPasswordModel;
             // This writes to the caller's model, which NextPasswordModel also references, so Start
             // then replaces Logintype with OTP before the request is sent.
             forgotPasswordModel.Logintype = ELoginType.ForgotPassword;
-            forgotPasswordModel.OtpType = EOtpType.Mobile;
             TopStack.BackgroundColor = Color.FromHex(Configuration.TOP_STACK_COLOR);
             SchoolName.Text = Configuration.SCHOOL_NAME;
             SchoolName.TextColor = Color.FromHex(Configuration.SCHOOL_NAME_TEXT_COLOR);
