@@ -47,6 +47,14 @@ namespace Veldevik.Tests
             return Do("tap Login");
         }
 
+        /// <summary>Signs in as Asha and opens one of her children's tiles.</summary>
+        public string OpenTile(string child, string tile)
+        {
+            SignIn();
+            Do("tap \"" + child + "\"");
+            return Do("tap \"" + tile + "\"");
+        }
+
         /// <summary>The last one-time password the server "sent".</summary>
         public string LastOtp => Regex.Matches(ServerLog.ToString(), "one-time password is (\\d+)").Last().Groups[1].Value;
 

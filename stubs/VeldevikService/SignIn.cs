@@ -9,13 +9,12 @@ namespace VeldevikService
     {
         static readonly Random random = new Random();
         static readonly TimeSpan otpLifetime = TimeSpan.FromMinutes(10);
-        enum LoginType { ForgotPassword, OTP, ResetPassword }
-        enum OtpType { Mobile, Email }
 
         void RegisterTargets()
         {
             targets["LoginSessionDetails"] = call => call.ParamType == "LoginInfo" ? PasswordReset(call) : SignIn(call);
             targets["ChildrenDetailList"] = call => new JArray(Where("Children", ("ParentId", call.Param["ParentId"])));
+            RegisterChildScreens();
         }
 
         /// <summary>The parent's session for right credentials; a session with an empty ParentId for wrong ones.</summary>
@@ -39,19 +38,19 @@ namespace VeldevikService
             if (parent == null)
                 return null;
             var session = (JObject)parent["Session"];
-            switch ((LoginType)(int)call.Param["Logintype"])
+            switch ((Veldevik.ELoginType)(int)call.Param["Logintype"])
             {
-                case LoginType.ForgotPassword:
+                case Veldevik.ELoginType.ForgotPassword:
                     return new JObject { ["MobileNumber"] = (string)session["MobileNumber"] ?? "", ["Email"] = (string)session["Email"] ?? "" };
-                case LoginType.OTP:
+                case Veldevik.ELoginType.OTP:
                     string code = random.Next(100000, 1000000).ToString();
                     parent["Otp"] = new JObject { ["Code"] = code, ["Time"] = DateTime.UtcNow };
                     Save();
-                    bool email = (OtpType)(int)call.Param["OtpType"] == OtpType.Email;
+                    bool email = (Veldevik.EOtpType)(int)call.Param["OtpType"] == Veldevik.EOtpType.Email;
                     Log.WriteLine((email ? "[mail] to " + session["Email"] : "[sms] to " + session["MobileNumber"]) + ": your one-time password is " + code);
                     Log.Flush();
                     return new JObject { ["OtpTime"] = DateTime.UtcNow };
-                case LoginType.ResetPassword:
+                case Veldevik.ELoginType.ResetPassword:
                     var otp = parent["Otp"] as JObject;
                     if (otp == null || !Same(otp["Code"], call.Param["OTP"]) || DateTime.UtcNow - (DateTime)otp["Time"] > otpLifetime
                         || string.IsNullOrEmpty((string)call.Param["NewPassword"]))

@@ -49,6 +49,27 @@ namespace Xamarin.Forms
             public IResourceDictionary GetSystemResources() => new ResourceDictionary();
         }
 
+        /// <summary>The app's private storage, a folder of the device's storage folder.</summary>
+        class AppStorage : IIsolatedStorageFile
+        {
+            readonly string root;
+
+            public AppStorage(string root)
+            {
+                this.root = root;
+                Directory.CreateDirectory(root);
+            }
+
+            string Full(string path) => Path.Combine(root, path);
+
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => Task.FromResult<Stream>(File.Open(Full(path), mode, access));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(File.Open(Full(path), mode, access, share));
+        }
+
         class NoTicker : Ticker
         {
             protected override void EnableTimer() { }
@@ -99,7 +120,8 @@ namespace Xamarin.Forms
                     return new MemoryStream(await client.GetByteArrayAsync(uri, cancellationToken));
             }
 
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+            public IIsolatedStorageFile GetUserStoreForApplication() =>
+                new AppStorage(Path.Combine(global::Android.OS.Environment.StorageFolder, "cache"));
 
             /// <summary>Android opens an address by starting a VIEW intent.</summary>
             public void OpenUriAction(Uri uri) =>

@@ -175,7 +175,14 @@ namespace Xamarin.Forms.Platform.Android
                     foreach (ToolbarItem item in p.ToolbarItems)
                         Numbered(0, "(toolbar) " + item.Text, _ => ((IMenuItemController)item).Activate());
                 }
-                Walk(Content(top), 0, false);
+                try
+                {
+                    Walk(Content(top), 0, false);
+                }
+                catch (Exception e)
+                {
+                    Line(0, "?? the screen could not show the page: " + e.Message);
+                }
             }
             foreach (Prompt prompt in prompts.Take(1))
                 Line(0, prompt.Text + "   [" + string.Join("] [", prompt.Buttons) + "]  (answer with 'answer BUTTON')");
@@ -251,6 +258,7 @@ namespace Xamarin.Forms.Platform.Android
                 return targets[number - 1];
             key = key.Trim('"');
             return targets.FirstOrDefault(t => Label(t.Text).Equals(key, StringComparison.OrdinalIgnoreCase))
+                ?? targets.FirstOrDefault(t => Label(t.Text).StartsWith(key, StringComparison.OrdinalIgnoreCase))
                 ?? targets.FirstOrDefault(t => t.Text.IndexOf(key, StringComparison.OrdinalIgnoreCase) >= 0)
                 ?? throw new InvalidOperationException("nothing on the screen is " + key);
         }
@@ -278,8 +286,8 @@ namespace Xamarin.Forms.Platform.Android
             switch (element)
             {
                 case Label label:
-                    if (!onlyInput && tap == null && !string.IsNullOrEmpty(TextOf(label)))
-                        Line(indent, TextOf(label) + Colour(label));
+                    if (!onlyInput && tap == null && !string.IsNullOrEmpty(TextOf(label) + Colour(label)))
+                        Line(indent, (TextOf(label) + Colour(label)).Trim());
                     return;
                 case Entry entry:
                     MakeRenderer(entry);
@@ -442,7 +450,7 @@ namespace Xamarin.Forms.Platform.Android
             switch (element)
             {
                 case Label label:
-                    if (!string.IsNullOrEmpty(TextOf(label))) yield return TextOf(label);
+                    if (!string.IsNullOrEmpty(TextOf(label) + Colour(label))) yield return (TextOf(label) + Colour(label)).Trim();
                     yield break;
                 case Image image:
                     if (image.Source != null) yield return "Image: " + Describe(image.Source);
@@ -468,7 +476,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             Color colour = (element as VisualElement)?.BackgroundColor ?? Color.Default;
             if (element is Frame frame && colour == Color.Default) colour = frame.BorderColor;
-            return colour == Color.Default ? "" : "  {" + colour.ToHex() + "}";
+            return colour == Color.Default || colour.A == 0 || colour == Color.White ? "" : "  {" + colour.ToHex() + "}";
         }
 
         static string Describe(ImageSource source)
