@@ -14,6 +14,7 @@ using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -115,10 +116,7 @@ namespace VeldevikService
             using (var server = Start(data, url, Console.Out))
             {
                 Console.WriteLine("School server stand-in on " + server.Url + ", data " + data + " (Ctrl+C stops it)");
-                var stop = new System.Threading.ManualResetEventSlim();
-                Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
-                AppDomain.CurrentDomain.ProcessExit += (s, e) => stop.Set();
-                stop.Wait();
+                server.app.WaitForShutdownAsync().GetAwaiter().GetResult();
             }
         }
     }

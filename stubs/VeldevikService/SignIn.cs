@@ -15,6 +15,7 @@ namespace VeldevikService
             targets["LoginSessionDetails"] = call => call.ParamType == "LoginInfo" ? PasswordReset(call) : SignIn(call);
             targets["ChildrenDetailList"] = call => new JArray(Where("Children", ("ParentId", call.Param["ParentId"])));
             RegisterChildScreens();
+            RegisterGallery();
         }
 
         /// <summary>The parent's session for right credentials; a session with an empty ParentId for wrong ones.</summary>

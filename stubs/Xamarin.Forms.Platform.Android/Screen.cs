@@ -394,7 +394,9 @@ namespace Xamarin.Forms.Platform.Android
                     {
                         HttpResponseMessage response = client.GetAsync(uri).GetAwaiter().GetResult();
                         final = response.RequestMessage.RequestUri.ToString();
-                        webPages.AddOrUpdate(web, response.Content.ReadAsStringAsync().GetAwaiter().GetResult());
+                        string type = response.Content.Headers.ContentType?.MediaType ?? "";
+                        webPages.AddOrUpdate(web, type.StartsWith("text/") ? response.Content.ReadAsStringAsync().GetAwaiter().GetResult()
+                            : "(" + type + ", " + response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult().Length + " bytes)");
                         if (!response.IsSuccessStatusCode) result = WebNavigationResult.Failure;
                     }
                 }

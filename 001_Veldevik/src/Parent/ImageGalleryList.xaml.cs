@@ -41,9 +41,9 @@ namespace Veldevik.Parent
                 List<PortalGallery> temp = new List<PortalGallery>();
                 
                 foreach (var item in imageGallery) {
-                    // Albums whose EndDate is today are still shown; only those ending before
-                    // today are dropped.
-                    if (item.EndDate >= DateTime.Today) {
+                    // Albums whose EndDate is today, or that have no end, are still shown; only
+                    // those ending before today are dropped.
+                    if (item.EndDate == null || item.EndDate >= DateTime.Today) {
                         var gallery = new PortalGallery();
                         gallery.AlbumTile = item.AlbumTile;
                         gallery.EndDate = item.EndDate;
@@ -63,7 +63,7 @@ namespace Veldevik.Parent
 
                 List<PortalGallery> temp1 = new List<PortalGallery>();
                 foreach (var item in VideoGallery) {
-                    if (item.EndDate >= DateTime.Today) {
+                    if (item.EndDate == null || item.EndDate >= DateTime.Today) {
                         var gallery = new PortalGallery();
                         gallery.AlbumTile = item.AlbumTile;
                         gallery.EndDate = item.EndDate;
@@ -97,6 +97,7 @@ namespace Veldevik.Parent
                     // A stored gallery link is opened directly, with no fetch and no spinner.
                     if (data.GalleryPath != "" && data.GalleryPath != null)
                     {
+                        ((ListView)sender).SelectedItem = null;
                         await Navigation.PushAsync(new ImageGalleryView(data.GalleryPath));
                         return;
                     }
