@@ -16,6 +16,7 @@ namespace VeldevikService
             targets["ChildrenDetailList"] = call => new JArray(Where("Children", ("ParentId", call.Param["ParentId"])));
             RegisterChildScreens();
             RegisterGallery();
+            RegisterMessages();
         }
 
         /// <summary>The parent's session for right credentials; a session with an empty ParentId for wrong ones.</summary>

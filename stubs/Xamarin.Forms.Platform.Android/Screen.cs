@@ -31,6 +31,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             public string Text;
             public Action<string> Act;
+            public string Verb;
         }
 
         public static Screen Current { get; private set; }
@@ -104,25 +105,19 @@ namespace Xamarin.Forms.Platform.Android
                     case "show":
                         break;
                     case "tap":
-                        Target tapped = Find(rest);
-                        Loop.Run(() => tapped.Act(null));
-                        break;
                     case "type":
                     case "pick":
                     case "go":
-                        (Target target, string value) = FindWithValue(rest);
-                        Loop.Run(() => target.Act(value));
+                        (Target target, string value) = verb == "tap" ? (Find(rest, verb), null) : FindWithValue(rest, verb);
+                        if (target.Verb != verb) throw new InvalidOperationException("that element takes '" + target.Verb + "', not '" + verb + "'");
+                        Act(target, value);
                         break;
                     case "back":
                         Loop.Run(Back);
                         break;
                     case "menu":
-                        Loop.Run(() =>
-                        {
-                            var menu = VisiblePages().OfType<MasterDetailPage>().LastOrDefault();
-                            if (menu == null) throw new InvalidOperationException("this page has no menu");
-                            menu.IsPresented = true;
-                        });
+                        var menu = VisiblePages().OfType<MasterDetailPage>().LastOrDefault() ?? throw new InvalidOperationException("this page has no menu");
+                        Loop.Run(() => menu.IsPresented = true);
                         break;
                     case "answer":
                         Prompt prompt = prompts.FirstOrDefault() ?? throw new InvalidOperationException("no alert is showing");
@@ -143,6 +138,29 @@ namespace Xamarin.Forms.Platform.Android
                 output.WriteLine("?? " + e.Message);
             }
             return Show();
+        }
+
+        /// <summary>Acts on a target as the app's main thread; the screen's own refusals come back to the command.</summary>
+        void Act(Target target, string value)
+        {
+            ScreenException refused = null;
+            Loop.Run(() =>
+            {
+                try
+                {
+                    target.Act(value);
+                }
+                catch (ScreenException e)
+                {
+                    refused = e;
+                }
+            });
+            if (refused != null) throw refused;
+        }
+
+        class ScreenException : InvalidOperationException
+        {
+            public ScreenException(string message) : base(message) { }
         }
 
         /// <summary>Reads commands until "quit" or the end of the input.</summary>
@@ -246,29 +264,31 @@ namespace Xamarin.Forms.Platform.Android
 
         void Line(int indent, string text) => page.Append(new string(' ', indent * 2)).AppendLine(text);
 
-        void Numbered(int indent, string text, Action<string> act)
+        void Numbered(int indent, string text, Action<string> act, string verb = "tap")
         {
-            targets.Add(new Target { Text = text, Act = act });
+            targets.Add(new Target { Text = text, Act = act, Verb = verb });
             Line(indent, "[" + targets.Count + "] " + text);
         }
 
-        Target Find(string key)
+        Target Find(string key, string verb)
         {
             if (int.TryParse(key, out int number) && number >= 1 && number <= targets.Count)
                 return targets[number - 1];
             key = key.Trim('"');
-            return targets.FirstOrDefault(t => Label(t.Text).Equals(key, StringComparison.OrdinalIgnoreCase))
-                ?? targets.FirstOrDefault(t => Label(t.Text).StartsWith(key, StringComparison.OrdinalIgnoreCase))
-                ?? targets.FirstOrDefault(t => t.Text.IndexOf(key, StringComparison.OrdinalIgnoreCase) >= 0)
+            var candidates = targets.Where(t => t.Verb == verb).ToList();
+            return candidates.FirstOrDefault(t => Label(t.Text).Equals(key, StringComparison.OrdinalIgnoreCase))
+                ?? candidates.FirstOrDefault(t => Label(t.Text).StartsWith(key, StringComparison.OrdinalIgnoreCase))
+                ?? candidates.FirstOrDefault(t => t.Text.Split(" | ").Any(part => part.Trim().Equals(key, StringComparison.OrdinalIgnoreCase)))
+                ?? candidates.FirstOrDefault(t => t.Text.IndexOf(key, StringComparison.OrdinalIgnoreCase) >= 0)
                 ?? throw new InvalidOperationException("nothing on the screen is " + key);
         }
 
-        (Target, string) FindWithValue(string rest)
+        (Target, string) FindWithValue(string rest, string verb)
         {
             Match quoted = Regex.Match(rest, "^\"([^\"]*)\"\\s?(.*)$");
-            if (quoted.Success) return (Find(quoted.Groups[1].Value), quoted.Groups[2].Value);
+            if (quoted.Success) return (Find(quoted.Groups[1].Value, verb), quoted.Groups[2].Value);
             int space = rest.IndexOf(' ');
-            return space < 0 ? (Find(rest), "") : (Find(rest.Substring(0, space)), rest.Substring(space + 1));
+            return space < 0 ? (Find(rest, verb), "") : (Find(rest.Substring(0, space), verb), rest.Substring(space + 1));
         }
 
         static string Label(string text) => Regex.Replace(text, "^\\([^)]*\\) |\"", "").Split(':')[0].Trim();
@@ -292,22 +312,22 @@ namespace Xamarin.Forms.Platform.Android
                 case Entry entry:
                     MakeRenderer(entry);
                     Numbered(indent, "Entry \"" + entry.Placeholder + "\": " + Masked(entry.Text, entry.IsPassword) + (entry.IsEnabled ? "" : " (locked)") + NativeLook(entry),
-                        text => entry.Text = text);
+                        text => entry.Text = text, "type");
                     return;
                 case Editor editor:
-                    Numbered(indent, "Editor \"" + editor.Placeholder + "\": " + editor.Text + (editor.IsEnabled ? "" : " (locked)"), text => editor.Text = text);
+                    Numbered(indent, "Editor \"" + editor.Placeholder + "\": " + editor.Text + (editor.IsEnabled ? "" : " (locked)"), text => editor.Text = text, "type");
                     return;
                 case Button button:
                     Numbered(indent, "Button \"" + button.Text + "\"" + (button.IsEnabled ? "" : " (disabled)"), _ =>
                     {
-                        if (!button.IsEnabled) throw new InvalidOperationException("the button is disabled");
+                        if (!button.IsEnabled) throw new ScreenException("the button is disabled");
                         button.SendClicked();
                     });
                     return;
                 case Picker picker:
                     Numbered(indent, "Picker \"" + picker.Title + "\": " + (picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : "(none)")
                         + "   choices: " + string.Join(" | ", picker.Items) + (picker.IsEnabled ? "" : " (locked)"),
-                        item => picker.SelectedIndex = Choose(picker.Items, item));
+                        item => picker.SelectedIndex = Choose(picker.Items, item), "pick");
                     return;
                 case ListView list:
                     WalkList(list, indent, onlyInput);
@@ -353,7 +373,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             var items = carousel.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
             Numbered(indent, "Carousel: item " + (carousel.Position + 1) + " of " + items.Count + " (pick a number to move it)",
-                item => carousel.Position = int.Parse(item) - 1);
+                item => carousel.Position = Choose(items.Select((_, i) => (i + 1).ToString()).ToList(), item), "pick");
             if (carousel.Position >= 0 && carousel.Position < items.Count && carousel.ItemTemplate != null)
             {
                 var template = carousel.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(items[carousel.Position], carousel) : carousel.ItemTemplate;
@@ -368,7 +388,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             string address = (web.Source as UrlWebViewSource)?.Url;
             Numbered(indent, "WebView: " + (address ?? (web.Source is HtmlWebViewSource ? "(page)" : "(blank)")) + "  (go to an address with 'go N ADDRESS')",
-                to => Navigate(web, to));
+                to => Navigate(web, to), "go");
             if (address != null && !webPages.TryGetValue(web, out _))
                 Navigate(web, address);
             string html = web.Source is HtmlWebViewSource source ? source.Html : webPages.TryGetValue(web, out string loaded) ? loaded : null;
@@ -496,7 +516,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             int index = items.IndexOf(items.FirstOrDefault(i => string.Equals(i, item, StringComparison.OrdinalIgnoreCase)));
             if (index < 0 && int.TryParse(item, out int number)) index = number - 1;
-            if (index < 0 || index >= items.Count) throw new InvalidOperationException("no choice " + item);
+            if (index < 0 || index >= items.Count) throw new ScreenException("no choice " + item);
             return index;
         }
     }

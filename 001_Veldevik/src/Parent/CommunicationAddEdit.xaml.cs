@@ -42,6 +42,7 @@ namespace Veldevik.Parent
             {
                 if (communication != null)
                 {
+                    comm.CompalintID = communication.CompalintID;
                     comm.ComplainerName = communication.ComplainerName;
                     comm.ComplaintDate = communication.ComplaintDate;
                     comm.Description = communication.Description;
