@@ -29,6 +29,9 @@ namespace Veldevik.Tests
             Server = SchoolServer.Start(data, "http://127.0.0.1:0", ServerLog);
             Configuration.SERVICE_URL = Server.ServiceUrl;
             Configuration.REPORT_CARD_URL = Server.Url + "/reportcard?";
+            Paynetz.model.PaynetzConfig.URL_MODE_UAT = Server.Url + "/paynetz/epi/fts";
+            Paynetz.model.PaynetzConfig.RU_MODE_UAT = Server.Url + "/mobilesdk/param";
+            Paynetz.model.PaynetzConfig.STATUS_URL_MODE_UAT = Server.Url + "/paynetz/vfts";
             if (start) Restart();
         }
 
@@ -54,6 +57,9 @@ namespace Veldevik.Tests
             Do("tap \"" + child + "\"");
             return Do("tap \"" + tile + "\"");
         }
+
+        /// <summary>Moves the web view to the last link its page shows, as a payer following it.</summary>
+        public string FollowLink() => Do("go WebView " + Regex.Matches(Screen, "\\[link ([^\\]]+)\\]").Last().Groups[1].Value);
 
         /// <summary>The last one-time password the server "sent".</summary>
         public string LastOtp => Regex.Matches(ServerLog.ToString(), "one-time password is (\\d+)").Last().Groups[1].Value;

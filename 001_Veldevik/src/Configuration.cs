@@ -20,5 +20,15 @@ namespace Veldevik
         public static bool IS_BUS_TRACKER_VISIBLE = true;
         public static bool IS_Inbox_VISIBLE = true;
         public static int PAY_NET_Z_CONFIG_MODE = PaynetzConfig.MODE_UAT;
+
+        /// <summary>
+        /// On this machine the Atom gateway's test (UAT) addresses are those of its stand-in.
+        /// </summary>
+        static Configuration()
+        {
+            PaynetzConfig.URL_MODE_UAT = "http://127.0.0.1:5080/paynetz/epi/fts";
+            PaynetzConfig.RU_MODE_UAT = "http://127.0.0.1:5080/mobilesdk/param";
+            PaynetzConfig.STATUS_URL_MODE_UAT = "http://127.0.0.1:5080/paynetz/vfts";
+        }
     }
 }

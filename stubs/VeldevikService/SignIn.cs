@@ -17,6 +17,7 @@ namespace VeldevikService
             RegisterChildScreens();
             RegisterGallery();
             RegisterMessages();
+            RegisterPayments();
         }
 
         /// <summary>The parent's session for right credentials; a session with an empty ParentId for wrong ones.</summary>

@@ -291,7 +291,11 @@ namespace Xamarin.Forms.Platform.Android
             return space < 0 ? (Find(rest, verb), "") : (Find(rest.Substring(0, space), verb), rest.Substring(space + 1));
         }
 
-        static string Label(string text) => Regex.Replace(text, "^\\([^)]*\\) |\"", "").Split(':')[0].Trim();
+        static string Label(string text)
+        {
+            Match named = Regex.Match(text, "^\\w+ \"([^\"]*)\"");
+            return named.Success ? named.Groups[1].Value.Trim() : Regex.Replace(text, "^\\([^)]*\\) ", "").Split(':')[0].Trim();
+        }
 
         void Walk(Element element, int indent, bool onlyInput)
         {
@@ -318,7 +322,7 @@ namespace Xamarin.Forms.Platform.Android
                     Numbered(indent, "Editor \"" + editor.Placeholder + "\": " + editor.Text + (editor.IsEnabled ? "" : " (locked)"), text => editor.Text = text, "type");
                     return;
                 case Button button:
-                    Numbered(indent, "Button \"" + button.Text + "\"" + (button.IsEnabled ? "" : " (disabled)"), _ =>
+                    Numbered(indent, "Button \"" + button.Text + "\"" + Colour(button) + (button.IsEnabled ? "" : " (disabled)"), _ =>
                     {
                         if (!button.IsEnabled) throw new ScreenException("the button is disabled");
                         button.SendClicked();
