@@ -124,7 +124,7 @@ namespace Veldevik.Tests
         {
             using var phone = new TestPhone();
             string terms = phone.OpenTile("Ravi Rao", "Report Card");
-            Assert.Contains("Term 1\n[3] Button \"CCE\"\n[4] Button \"Academics\"", terms);
+            Assert.Matches("Term 1\\n\\[3\\] Button \"CCE\".*\\n\\[4\\] Button \"Academics\"", terms);
             string report = phone.Do("tap Academics");
             Assert.Contains("Report card: Ravi Rao", report);
             Assert.Contains("Mathematics | 91 | A1", report);

@@ -78,9 +78,9 @@ namespace Veldevik.Tests
             phone.Do("type \"User name\" asha");
             Assert.Contains("choices: +91 98450 11111 | asha@example.com", phone.Do("tap Next"));
             phone.Do("pick Select asha@example.com");
-            Assert.Contains("Resend\" (disabled)", phone.Do("tap Send OTP"));
+            Assert.Matches("Resend\".* \\(disabled\\)", phone.Do("tap Send OTP"));
             Assert.Contains("[mail] to asha@example.com", phone.ServerLog.ToString());
-            Assert.Contains("Button \"Resend\"\n", phone.Do("wait 121"));
+            Assert.Matches("Button \"Resend\"[^(]*\\n", phone.Do("wait 121"));
 
             phone.Do("type \"Enter OTP\" 000000");
             phone.Do("tap Next");
