@@ -9,7 +9,7 @@ using System.Threading;
 
 namespace Xamarin.Forms.Platform.Android
 {
-    public class UiLoop : SynchronizationContext
+    public class UiLoop : SynchronizationContext, IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
     {
         class Timer
         {
@@ -27,8 +27,18 @@ namespace Xamarin.Forms.Platform.Android
         Thread thread;
         bool runningTimer;
 
-        /// <summary>How long pending async work may go quiet before the app counts as idle.</summary>
-        public TimeSpan QuietLimit { get; set; } = TimeSpan.FromSeconds(3);
+        int requests;
+
+        public UiLoop()
+        {
+            DiagnosticListener.AllListeners.Subscribe(this);
+        }
+
+        /// <summary>How long pending async work may go quiet, with no web request out, before the app counts as idle.</summary>
+        public TimeSpan QuietLimit { get; set; } = TimeSpan.FromSeconds(0.3);
+
+        /// <summary>How long a web request may take before the app counts as idle all the same.</summary>
+        public TimeSpan RequestLimit { get; set; } = TimeSpan.FromSeconds(30);
 
         /// <summary>Called with each exception that escapes the app's code on this thread.</summary>
         public Action<Exception> Crashed { get; set; }
@@ -95,9 +105,10 @@ namespace Xamarin.Forms.Platform.Android
                         lastWork = clock.Elapsed;
                     if (ran != null)
                         continue;
-                    if (Volatile.Read(ref operations) <= 0 || clock.Elapsed - lastWork >= QuietLimit)
+                    TimeSpan limit = Volatile.Read(ref requests) > 0 ? RequestLimit : QuietLimit;
+                    if (Volatile.Read(ref operations) <= 0 || clock.Elapsed - lastWork >= limit)
                         return;
-                    WaitForWork(QuietLimit - (clock.Elapsed - lastWork));
+                    WaitForWork(limit - (clock.Elapsed - lastWork) < QuietLimit ? limit - (clock.Elapsed - lastWork) : QuietLimit);
                 }
             });
         }
@@ -126,6 +137,25 @@ namespace Xamarin.Forms.Platform.Android
             });
             RunUntilIdle();
         }
+
+        // Web requests out of this process, counted from HttpClient's diagnostic events.
+        void IObserver<DiagnosticListener>.OnNext(DiagnosticListener listener)
+        {
+            if (listener.Name == "HttpHandlerDiagnosticListener")
+                listener.Subscribe(this, name => name.StartsWith("System.Net.Http.HttpRequestOut"));
+        }
+
+        void IObserver<KeyValuePair<string, object>>.OnNext(KeyValuePair<string, object> e)
+        {
+            if (e.Key.EndsWith(".Start")) Interlocked.Increment(ref requests);
+            else if (e.Key.EndsWith(".Stop")) Interlocked.Decrement(ref requests);
+            lock (gate) Monitor.PulseAll(gate);
+        }
+
+        void IObserver<DiagnosticListener>.OnCompleted() { }
+        void IObserver<DiagnosticListener>.OnError(Exception error) { }
+        void IObserver<KeyValuePair<string, object>>.OnCompleted() { }
+        void IObserver<KeyValuePair<string, object>>.OnError(Exception error) { }
 
         void Pump(Action body)
         {
