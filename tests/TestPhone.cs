@@ -29,6 +29,7 @@ namespace Veldevik.Tests
             Server = SchoolServer.Start(data, "http://127.0.0.1:0", ServerLog);
             Configuration.SERVICE_URL = Server.ServiceUrl;
             Configuration.REPORT_CARD_URL = Server.Url + "/reportcard?";
+            Configuration.BUS_TRACKER_URL = Server.Url + "/jsp/FTService.jsp?key=YOUR_TRACKER_KEY&vehicle_no=";
             Paynetz.model.PaynetzConfig.URL_MODE_UAT = Server.Url + "/paynetz/epi/fts";
             Paynetz.model.PaynetzConfig.RU_MODE_UAT = Server.Url + "/mobilesdk/param";
             Paynetz.model.PaynetzConfig.STATUS_URL_MODE_UAT = Server.Url + "/paynetz/vfts";

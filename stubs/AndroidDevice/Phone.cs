@@ -1,5 +1,5 @@
 // Stand-in for the Android device: it gives the app a storage folder on this machine (DEVICE_STORAGE,
-// default ~/.android-device), starts the activity marked MainLauncher = true as Android's launcher
+// default ~/.android-device) with its settings (places.txt, the places its geocoding service knows), starts the activity marked MainLauncher = true as Android's launcher
 // would, prints each intent passed to StartActivity and each file saved to Downloads, and shows
 // the app on the text screen.
 //   dotnet run --project stubs/AndroidDevice
@@ -27,6 +27,8 @@ namespace AndroidDevice
             StorageFolder = storageFolder;
             System.Environment.SetEnvironmentVariable("DEVICE_STORAGE", storageFolder);
             Directory.CreateDirectory(DownloadFolder);
+            string places = Path.Combine(storageFolder, "places.txt");
+            if (!File.Exists(places)) File.Copy(Path.Combine(AppContext.BaseDirectory, "places.txt"), places);
             Screen = new Screen(output);
             Context.ActivityStarted = intent => Screen.Notify("intent started: " + intent);
             Screen.Printing = () => ShowDownloads(true);

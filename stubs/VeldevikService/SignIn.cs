@@ -18,6 +18,7 @@ namespace VeldevikService
             RegisterGallery();
             RegisterMessages();
             RegisterPayments();
+            RegisterTransport();
         }
 
         /// <summary>The parent's session for right credentials; a session with an empty ParentId for wrong ones.</summary>

@@ -1,9 +1,11 @@
 // Part of the stand-in for Forms' Android renderer: Forms.Init sets Forms up with no platform
 // (platform services on the screen's UI loop, device info, system resources, renderers and
-// dependencies registered from their attributes), and the activity base that loads the app
+// dependencies registered from their attributes, the geocoding service of Maps: a plain stand-in
+// answering from the known places in the device's settings), and the activity base that loads the app
 // onto the text screen.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -34,7 +36,21 @@ namespace Xamarin.Forms
             Device.SetFlags(Array.Empty<string>());
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
+            Maps.Geocoder.GetPositionsForAddressAsyncFunc = address => Task.FromResult(KnownPlaces(address));
             IsInitialized = true;
+        }
+
+        /// <summary>The device's geocoding service: the places its settings file (places.txt in its storage) knows.</summary>
+        static IEnumerable<Maps.Position> KnownPlaces(string address)
+        {
+            string file = Path.Combine(global::Android.OS.Environment.StorageFolder, "places.txt");
+            if (!File.Exists(file)) return Enumerable.Empty<Maps.Position>();
+            return File.ReadLines(file).Where(line => !line.StartsWith("#") && line.Contains('='))
+                .Select(line => line.Split('='))
+                .Where(place => place[0].Trim().Equals(address.Trim(), StringComparison.OrdinalIgnoreCase))
+                .Select(place => place[1].Split(','))
+                .Select(at => new Maps.Position(double.Parse(at[0], CultureInfo.InvariantCulture), double.Parse(at[1], CultureInfo.InvariantCulture)))
+                .ToList();
         }
 
         class PhoneInfo : DeviceInfo

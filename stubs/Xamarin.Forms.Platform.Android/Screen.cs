@@ -42,6 +42,7 @@ namespace Xamarin.Forms.Platform.Android
         readonly ConditionalWeakTable<Element, object> renderers = new ConditionalWeakTable<Element, object>();
         readonly ConditionalWeakTable<WebView, string> webPages = new ConditionalWeakTable<WebView, string>();
         List<Page> shownPages = new List<Page>();
+        readonly HashSet<Element> walked = new HashSet<Element>();
         StringBuilder page;
         Application application;
 
@@ -178,6 +179,7 @@ namespace Xamarin.Forms.Platform.Android
             Printing?.Invoke();
             page = new StringBuilder();
             targets.Clear();
+            walked.Clear();
             var pages = VisiblePages();
             Page top = pages.LastOrDefault();
             if (top != null)
@@ -299,7 +301,7 @@ namespace Xamarin.Forms.Platform.Android
 
         void Walk(Element element, int indent, bool onlyInput)
         {
-            if (element == null || (element is VisualElement visual && !visual.IsVisible)) return;
+            if (element == null || (element is VisualElement visual && !visual.IsVisible) || !walked.Add(element)) return;
             if (element is VisualElement ve) ve.IsPlatformEnabled = true;
             var tap = (element as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
             if (tap != null)

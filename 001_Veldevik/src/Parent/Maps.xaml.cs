@@ -89,7 +89,7 @@ namespace Veldevik.Parent
                     using (var httpClient = new HttpClient())
                     {
                       
-                        var response = await httpClient.GetAsync(new Uri("http://vehicle-gps.example/jsp/FTService.jsp?key=YOUR_TRACKER_KEY&vehicle_no=" + portalTransportDetails.VehicleNumber));
+                        var response = await httpClient.GetAsync(new Uri(Configuration.BUS_TRACKER_URL + portalTransportDetails.VehicleNumber));
                         // When the status is not a success, neither pin is added. The map still
                         // shows, with only the route points.
                         if (response.IsSuccessStatusCode)
@@ -329,7 +329,7 @@ namespace Veldevik.Parent
                         }
                         using (var httpClient = new HttpClient())
                         {
-                            var response = await httpClient.GetAsync(new Uri("http://vehicle-gps.example/jsp/FTService.jsp?key=YOUR_TRACKER_KEY&vehicle_no=" + portalTransportDetails.VehicleNumber));
+                            var response = await httpClient.GetAsync(new Uri(Configuration.BUS_TRACKER_URL + portalTransportDetails.VehicleNumber));
 
                             if (response.IsSuccessStatusCode)
                             {
