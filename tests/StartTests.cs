@@ -47,5 +47,13 @@ namespace Veldevik.Tests
             Assert.Contains("act=android.intent.action.CHOOSER", phone.Output.ToString());
             Assert.Contains("act=android.intent.action.SEND typ=image/jpeg android.intent.extra.STREAM=file://" + saved, phone.Output.ToString());
         }
+
+        [Fact]
+        public void UninstallPromptsForTheAppsOwnPackage()
+        {
+            using var phone = new TestPhone();
+            phone.Phone.Screen.Loop.Run(() => DependencyService.Get<UninstallApp>().Uninstallapp());
+            Assert.Contains("intent started: Intent { act=android.intent.action.UNINSTALL_PACKAGE dat=package:com.veldevik.parent flg=0x10000000 }", phone.Output.ToString());
+        }
     }
 }
