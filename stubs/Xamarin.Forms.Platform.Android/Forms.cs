@@ -25,8 +25,6 @@ namespace Xamarin.Forms
     {
         public static Context Context { get; private set; }
 
-        public static bool IsInitialized { get; private set; }
-
         public static void Init(Context activity, Bundle bundle)
         {
             Context = activity;
@@ -37,7 +35,6 @@ namespace Xamarin.Forms
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
             Maps.Geocoder.GetPositionsForAddressAsyncFunc = address => Task.FromResult(KnownPlaces(address));
-            IsInitialized = true;
         }
 
         /// <summary>The device's geocoding service: the places its settings file (places.txt in its storage) knows.</summary>

@@ -1,7 +1,6 @@
 // Stand-in for Forms' Android renderer (Xamarin.Forms.Platform.Android), which can't be had here:
 // the activity base, renderers and Forms.Init that the Droid head calls.
 using System;
-using Android.Content;
 using Android.Widget;
 
 namespace Xamarin.Forms.Platform.Android
@@ -21,10 +20,6 @@ namespace Xamarin.Forms.Platform.Android
     /// <summary>Made for each Entry shown; its Control is the native edit box.</summary>
     public class EntryRenderer
     {
-        public EntryRenderer() { }
-
-        public EntryRenderer(Context context) { }
-
         public Entry Element { get; private set; }
 
         public EditText Control { get; } = new EditText();

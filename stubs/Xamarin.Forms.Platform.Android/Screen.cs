@@ -55,9 +55,6 @@ namespace Xamarin.Forms.Platform.Android
 
         public UiLoop Loop { get; } = new UiLoop();
 
-        /// <summary>What happened on the device since the last page printed (intents, saved files, crashes).</summary>
-        public List<string> Notices { get; } = new List<string>();
-
         /// <summary>The text of the page last printed.</summary>
         public string Text { get; private set; } = "";
 
@@ -66,7 +63,6 @@ namespace Xamarin.Forms.Platform.Android
 
         public void Notify(string notice)
         {
-            Notices.Add(notice);
             output.WriteLine("[device] " + notice);
         }
 
@@ -209,7 +205,6 @@ namespace Xamarin.Forms.Platform.Android
             Text = page.ToString();
             output.Write(Text);
             output.Flush();
-            Notices.Clear();
             return Text;
         }
 
