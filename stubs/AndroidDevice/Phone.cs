@@ -19,12 +19,10 @@ namespace AndroidDevice
         readonly Dictionary<string, long> downloads = new Dictionary<string, long>();
 
         public Screen Screen { get; }
-        public string StorageFolder { get; }
         public string DownloadFolder => Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
 
         Phone(string storageFolder, TextWriter output)
         {
-            StorageFolder = storageFolder;
             System.Environment.SetEnvironmentVariable("DEVICE_STORAGE", storageFolder);
             Directory.CreateDirectory(DownloadFolder);
             string places = Path.Combine(storageFolder, "places.txt");
@@ -76,9 +74,7 @@ namespace AndroidDevice
 
         static void Main(string[] args)
         {
-            string storage = System.Environment.GetEnvironmentVariable("DEVICE_STORAGE")
-                ?? Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), ".android-device");
-            Phone phone = Start(storage, Console.Out);
+            Phone phone = Start(Android.OS.Environment.StorageFolder, Console.Out);
             phone.Screen.Run(Console.In);
         }
     }

@@ -427,7 +427,6 @@ namespace Xamarin.Forms.Platform.Android
                 }
             }
             if (web.Source is UrlWebViewSource current && current.Url != final) web.Source = final;
-            webPages.AddOrUpdate(web, webPages.TryGetValue(web, out string html) ? html : "");
             web.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = final }, final, result));
         }
 
