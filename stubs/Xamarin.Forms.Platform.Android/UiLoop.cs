@@ -1,16 +1,40 @@
 // Part of the stand-in for Forms' Android renderer: the app's main (UI) thread. A single-threaded
 // SynchronizationContext that runs posted work and Device.StartTimer timers in turn, and counts
-// pending async void operations, so the screen can tell when the app is idle.
+// pending async void operations and web requests out, so the screen can tell when the app is idle.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Diagnostics.Tracing;
 using System.Linq;
 using System.Threading;
 
 namespace Xamarin.Forms.Platform.Android
 {
-    public class UiLoop : SynchronizationContext, IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    public class UiLoop : SynchronizationContext
     {
+        // Web requests out of this process, counted from HttpClient's own events: it writes RequestStart
+        // on the caller's thread as a send begins and RequestStop once the response has been read.
+        class Requests : EventListener
+        {
+            public static readonly Requests Out = new Requests();
+            public int Count;
+            public int Changes;
+
+            protected override void OnEventSourceCreated(EventSource source)
+            {
+                if (source.Name == "System.Net.Http")
+                    EnableEvents(source, EventLevel.Informational);
+            }
+
+            protected override void OnEventWritten(EventWrittenEventArgs e)
+            {
+                if (e.EventName == "RequestStart") Interlocked.Increment(ref Count);
+                else if (e.EventName == "RequestStop") Interlocked.Decrement(ref Count);
+                else return;
+                Interlocked.Increment(ref Changes);
+            }
+        }
+
         class Timer
         {
             public TimeSpan Due;
@@ -27,14 +51,12 @@ namespace Xamarin.Forms.Platform.Android
         Thread thread;
         bool runningTimer;
 
-        int requests;
-
         public UiLoop()
         {
-            DiagnosticListener.AllListeners.Subscribe(this);
+            _ = Requests.Out;
         }
 
-        /// <summary>How long pending async work may go quiet, with no web request out, before the app counts as idle.</summary>
+        /// <summary>How long pending async work may go quiet, with no web request out or just ended, before the app counts as idle.</summary>
         public TimeSpan QuietLimit { get; set; } = TimeSpan.FromSeconds(0.3);
 
         /// <summary>How long a web request may take before the app counts as idle all the same.</summary>
@@ -98,14 +120,18 @@ namespace Xamarin.Forms.Platform.Android
             Pump(() =>
             {
                 TimeSpan lastWork = clock.Elapsed;
+                int changes = -1;
                 while (true)
                 {
                     bool? ran = RunOne();
-                    if (ran == true)
+                    if (ran == true || changes != Volatile.Read(ref Requests.Out.Changes))
+                    {
                         lastWork = clock.Elapsed;
+                        changes = Volatile.Read(ref Requests.Out.Changes);
+                    }
                     if (ran != null)
                         continue;
-                    TimeSpan limit = Volatile.Read(ref requests) > 0 ? RequestLimit : QuietLimit;
+                    TimeSpan limit = Volatile.Read(ref Requests.Out.Count) > 0 ? RequestLimit : QuietLimit;
                     if (Volatile.Read(ref operations) <= 0 || clock.Elapsed - lastWork >= limit)
                         return;
                     WaitForWork(limit - (clock.Elapsed - lastWork) < QuietLimit ? limit - (clock.Elapsed - lastWork) : QuietLimit);
@@ -137,25 +163,6 @@ namespace Xamarin.Forms.Platform.Android
             });
             RunUntilIdle();
         }
-
-        // Web requests out of this process, counted from HttpClient's diagnostic events.
-        void IObserver<DiagnosticListener>.OnNext(DiagnosticListener listener)
-        {
-            if (listener.Name == "HttpHandlerDiagnosticListener")
-                listener.Subscribe(this, name => name.StartsWith("System.Net.Http.HttpRequestOut"));
-        }
-
-        void IObserver<KeyValuePair<string, object>>.OnNext(KeyValuePair<string, object> e)
-        {
-            if (e.Key.EndsWith(".Start")) Interlocked.Increment(ref requests);
-            else if (e.Key.EndsWith(".Stop")) Interlocked.Decrement(ref requests);
-            lock (gate) Monitor.PulseAll(gate);
-        }
-
-        void IObserver<DiagnosticListener>.OnCompleted() { }
-        void IObserver<DiagnosticListener>.OnError(Exception error) { }
-        void IObserver<KeyValuePair<string, object>>.OnCompleted() { }
-        void IObserver<KeyValuePair<string, object>>.OnError(Exception error) { }
 
         void Pump(Action body)
         {
