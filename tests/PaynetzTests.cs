@@ -54,13 +54,14 @@ namespace Veldevik.Tests
             var paynetz = new Paynetz.model.Paynetz(config)
             {
                 Amount = "300", TransactionId = "T1", TransactionDate = "d",
-                products = new List<ProdModel> { new ProdModel { Pid = "TUITION", Name = "TUITION", Amount = "300" } }
+                products = new List<ProdModel> { new ProdModel { Pid = "TUITION", Name = "TUITION", Amount = "300" }, new ProdModel { Pid = "KIT", Name = "Books & <Uniform>", Amount = "0" } }
             };
 
             var query = Query(paynetz.processPayment());
 
             Assert.Equal("Multi", query["prodid"]);
-            Assert.Equal("<products><product><id>TUITION</id><name>TUITION</name><amount>300</amount></product></products>", query["mprod"]);
+            Assert.Equal("<products><product><id>TUITION</id><name>TUITION</name><amount>300</amount></product>"
+                + "<product><id>KIT</id><name>Books &amp; &lt;Uniform&gt;</name><amount>0</amount></product></products>", query["mprod"]);
             Assert.Equal(PaynetzConfig.RU_MODE_LIVE, query["ru"]);
             Assert.Equal(Hmac("k", "197pNBFundTransferMultiT1300INR"), query["signature"]);
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Security;
 using System.Text;
 using System.Xml.Linq;
 using Paynetz.model;
@@ -93,49 +94,48 @@ namespace Paynetz.model
             if (config.ProdMode == PaynetzConfig.PROD_MODE_MULTI)
             {
                 parammap.Add("prodid", config.ProdId);
-                // Product values are inserted without XML escaping, so "<" or "&" in a name
-                // changes the XML structure.
+                // Product values are XML-escaped, so "<" or "&" in a name stays text.
                 String mprod = "<products>";
                 foreach (ProdModel prodModel in products)
                 {
                     mprod += "<product>";
                     mprod += "<id>";
-                    mprod += prodModel.Pid;
+                    mprod += SecurityElement.Escape(prodModel.Pid);
                     mprod += "</id>";
                     mprod += "<name>";
-                    mprod += prodModel.Name;
+                    mprod += SecurityElement.Escape(prodModel.Name);
                     mprod += "</name>";
                     mprod += "<amount>";
-                    mprod += prodModel.Amount;
+                    mprod += SecurityElement.Escape(prodModel.Amount);
                     mprod += "</amount>";
                     if (prodModel.Param1 != null && !prodModel.Param1.Equals(""))
                     {
                         mprod += "<param1>";
-                        mprod += prodModel.Param1;
+                        mprod += SecurityElement.Escape(prodModel.Param1);
                         mprod += "</param1>";
                     }
                     if (prodModel.Param2 != null && !prodModel.Param2.Equals(""))
                     {
                         mprod += "<param2>";
-                        mprod += prodModel.Param2;
+                        mprod += SecurityElement.Escape(prodModel.Param2);
                         mprod += "</param2>";
                     }
                     if (prodModel.Param3 != null && !prodModel.Param3.Equals(""))
                     {
                         mprod += "<param3>";
-                        mprod += prodModel.Param3;
+                        mprod += SecurityElement.Escape(prodModel.Param3);
                         mprod += "</param3>";
                     }
                     if (prodModel.Param4 != null && !prodModel.Param4.Equals(""))
                     {
                         mprod += "<param4>";
-                        mprod += prodModel.Param4;
+                        mprod += SecurityElement.Escape(prodModel.Param4);
                         mprod += "</param4>";
                     }
                     if (prodModel.Param5 != null && !prodModel.Param5.Equals(""))
                     {
                         mprod += "<param5>";
-                        mprod += prodModel.Param5;
+                        mprod += SecurityElement.Escape(prodModel.Param5);
                         mprod += "</param5>";
                     }
                     mprod += "</product>";
