@@ -43,9 +43,9 @@ namespace Veldevik.Tests
 
             string saved = Path.Combine(phone.Phone.DownloadFolder, "logo.jpeg");
             Assert.True(File.Exists(saved));
-            Assert.Equal(png.Take(8), File.ReadAllBytes(saved).Take(8));
+            Assert.Equal(new byte[] { 0xFF, 0xD8, 0xFF }, File.ReadAllBytes(saved).Take(3));
             Assert.Contains("act=android.intent.action.CHOOSER", phone.Output.ToString());
-            Assert.Contains("act=android.intent.action.SEND typ=image/jpeg android.intent.extra.STREAM=file://" + saved, phone.Output.ToString());
+            Assert.Contains("act=android.intent.action.SEND typ=image/jpeg flg=0x1 android.intent.extra.STREAM=content://com.veldevik.parent.fileprovider/downloads/logo.jpeg", phone.Output.ToString());
         }
 
         [Fact]

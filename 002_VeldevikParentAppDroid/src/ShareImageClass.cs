@@ -33,11 +33,13 @@ namespace Veldevik.Parent.App.Droid
                 using (var os = new System.IO.FileStream(file.AbsolutePath, System.IO.FileMode.Create))
                 {
                    
-                    // Writes PNG data at quality 100 even though the name and the intent type say
-                    // JPEG; PNG ignores the quality value.
-                    bmp.Compress(Bitmap.CompressFormat.Png, 100, os);
+                    // Writes JPEG data at quality 100, as the name and the intent type say.
+                    bmp.Compress(Bitmap.CompressFormat.Jpeg, 100, os);
                 }
-                shareIntent.PutExtra(Intent.ExtraStream, Android.Net.Uri.FromFile(file));
+                // A content:// address from the app's file provider, readable by the app the user
+                // picks; Android 7 and later refuse a file:// one.
+                shareIntent.PutExtra(Intent.ExtraStream, AndroidX.Core.Content.FileProvider.GetUriForFile(Xamarin.Forms.Forms.Context, Xamarin.Forms.Forms.Context.PackageName + ".fileprovider", file));
+                shareIntent.AddFlags(ActivityFlags.GrantReadUriPermission);
                 Xamarin.Forms.Forms.Context.StartActivity(Intent.CreateChooser(shareIntent, "Share Image"));
             }
             catch { }

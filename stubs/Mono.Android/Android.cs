@@ -30,10 +30,18 @@ namespace Android.OS
             System.Environment.GetEnvironmentVariable("DEVICE_STORAGE")
             ?? Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), ".android-device");
 
+        public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(Path.Combine(StorageFolder, "sdcard"));
+
         public static Java.IO.File GetExternalStoragePublicDirectory(string type)
         {
-            return new Java.IO.File(Path.Combine(StorageFolder, "sdcard", type));
+            return new Java.IO.File(Path.Combine(ExternalStorageDirectory.AbsolutePath, type));
         }
+    }
+
+    /// <summary>What Android 7 and later throw when an intent hands another app a file:// address.</summary>
+    public class FileUriExposedException : Exception
+    {
+        public FileUriExposedException(string message) : base(message) { }
     }
 }
 
@@ -65,8 +73,6 @@ namespace Android.Net
 
         public static Uri Parse(string uriString) => new Uri(uriString);
 
-        public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
-
         public override string ToString() => uri;
     }
 }
@@ -74,7 +80,7 @@ namespace Android.Net
 namespace Android.Content
 {
     [Flags]
-    public enum ActivityFlags { NewTask = 0x10000000 }
+    public enum ActivityFlags { GrantReadUriPermission = 0x1, NewTask = 0x10000000 }
 
     public class Intent
     {
@@ -145,8 +151,14 @@ namespace Android.Content
 
         public virtual void StartActivity(Intent intent)
         {
+            var exposed = Values(intent).OfType<Android.Net.Uri>().FirstOrDefault(uri => uri.ToString().StartsWith("file://"));
+            if (exposed != null)
+                throw new Android.OS.FileUriExposedException(exposed + " exposed beyond app through ClipData.Item.getUri()");
             ActivityStarted?.Invoke(intent);
         }
+
+        static IEnumerable<object> Values(Intent intent) =>
+            intent.Extras.Values.SelectMany(value => value is Intent inner ? Values(inner) : new[] { value });
     }
 }
 
