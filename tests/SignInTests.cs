@@ -70,6 +70,19 @@ namespace Veldevik.Tests
         }
 
         [Fact]
+        public void ForgotPasswordOffersOnlyTheContactsTheParentHas()
+        {
+            using var phone = new TestPhone();
+            phone.Server.Data["Parents"][0]["Session"]["Email"] = null;
+            phone.Do("tap Forgot Password?");
+            phone.Do("type \"Org code\" VLD");
+            phone.Do("type \"User name\" asha");
+            string next = phone.Do("tap Next");
+            Assert.Contains("choices: +91 98450 11111", next);
+            Assert.DoesNotContain("asha@example.com", next);
+        }
+
+        [Fact]
         public void ForgotPasswordResetsItWithTheCodeSentOnTheChosenChannel()
         {
             using var phone = new TestPhone();

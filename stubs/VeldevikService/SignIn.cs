@@ -45,7 +45,7 @@ namespace VeldevikService
             switch ((Veldevik.ELoginType)(int)call.Param["Logintype"])
             {
                 case Veldevik.ELoginType.ForgotPassword:
-                    return new JObject { ["MobileNumber"] = (string)session["MobileNumber"] ?? "", ["Email"] = (string)session["Email"] ?? "" };
+                    return new JObject { ["MobileNumber"] = session["MobileNumber"], ["Email"] = session["Email"] };
                 case Veldevik.ELoginType.OTP:
                     string code = random.Next(100000, 1000000).ToString();
                     parent["Otp"] = new JObject { ["Code"] = code, ["Time"] = DateTime.UtcNow };

@@ -104,16 +104,18 @@ namespace Veldevik.Parent
             }
             catch (Exception ex)
             {
-                BtnSendOTP.Text = "Next";
+                BtnSendOTP.Text = "Send OTP";
                 BtnSendOTP.IsEnabled = true;
                 BtnReSendOTP.Text = "Resend";
                 BtnReSendOTP.IsEnabled = true;
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 
         private void BtnOTPVerify_Clicked(object sender, EventArgs e)
         {
-            if (details != null && details.OtpOption.Equals(forgotPasswordModel.OTP))
+            // The typed code goes with the reset request and the server checks it there.
+            if (details != null)
             {
                 btnOTPNext.Text = "Verifying...";
                 btnOTPNext.IsEnabled = false;
@@ -167,6 +169,7 @@ namespace Veldevik.Parent
                 BtnReset.Text = "Next";
                 BtnReset.IsEnabled = true;
                 isMatched.IsVisible = false;
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 

@@ -103,7 +103,8 @@ namespace Veldevik.Parent
                     var id = await AppCenter.GetInstallIdAsync();
                     login.DeviceToken = id.ToString();
                     HttpFactory _http = new HttpFactory();
-                    var session = await _http.GetDataAsync<LoginSessionDetails>("LoginSessionDetails", "", "FetchWithStringType", JsonConvert.SerializeObject(login));
+                    // No session back counts as rejected credentials, like an empty ParentId.
+                    var session = await _http.GetDataAsync<LoginSessionDetails>("LoginSessionDetails", "", "FetchWithStringType", JsonConvert.SerializeObject(login)) ?? new LoginSessionDetails();
                     if (session != null)
                     {
                         // An empty ParentId in a returned session counts as rejected credentials.
@@ -132,8 +133,7 @@ namespace Veldevik.Parent
 
                         }
                     }
-                    // Reached on rejection and also when session is null; the latter shows no
-                    // alert.
+                    // Reached on success and, after its alert, on rejection.
                     this.btnLogin.IsEnabled = true;
                     this.btnLogin.Text = "Login";
                 }

@@ -46,17 +46,17 @@ namespace Veldevik.Parent
                 details = await httpClient.GetDataAsync<LoginSessionDetails>("LoginSessionDetails", "LoginInfo", "FetchWithStringType", JsonConvert.SerializeObject(forgotPasswordModel));
                 if (details != null)
                 {
-                    if (!details.MobileNumber.Equals(string.Empty) || !details.Email.Equals(string.Empty))
+                    if (!string.IsNullOrEmpty(details.MobileNumber) || !string.IsNullOrEmpty(details.Email))
                     {
                         OTPLayout.IsVisible = true;
                         forgotPasswordModel.MobileNumber = details.MobileNumber;
                         forgotPasswordModel.Email = details.Email;
                         OTPLayout.BindingContext = forgotPasswordModel;
-                        if (!details.MobileNumber.Equals(""))
+                        if (!string.IsNullOrEmpty(details.MobileNumber))
                         {
                             sendOTPOption.Add(new OTPOption { Option = EOtpType.Mobile, Description = details.MobileNumber });
                         }
-                        if (!details.Email.Equals(""))
+                        if (!string.IsNullOrEmpty(details.Email))
                         {
                             sendOTPOption.Add(new OTPOption { Option = EOtpType.Email, Description = details.Email });
                         }
@@ -66,8 +66,10 @@ namespace Veldevik.Parent
 
                 }
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Error", ex.Message, "Ok");
+            }
         }
 
         private void OrgCode_Focused(object sender, FocusEventArgs e)

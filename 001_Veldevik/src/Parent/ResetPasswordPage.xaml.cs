@@ -50,7 +50,7 @@ namespace Veldevik.Parent
                 forgotPasswordModel.NewPassword = NewPassword.Text;
                 forgotPasswordModel.ConfirmPassword = ConfirmPassword.Text;
                 // An Entry that was never typed in can have null Text; the throw then lands in the
-                // catch, which resets the button.
+                // catch, which resets the button and shows the error.
                 if (forgotPasswordModel.NewPassword.Equals(forgotPasswordModel.ConfirmPassword))
                 {
                     BtnReset.Text = "Resetting Password...";
@@ -88,11 +88,12 @@ namespace Veldevik.Parent
                     isMatched.IsVisible = true;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 BtnReset.Text = "Next";
                 BtnReset.IsEnabled = true;
                 isMatched.IsVisible = false;
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 
