@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -18,6 +19,9 @@ namespace Veldevik.Tests
             string moved = phone.Do("wait 6");
             Assert.Contains("Map (Street) centred on 12.979, 77.604", moved);
             Assert.Contains("pin: Current Bus Position at 12.979, 77.604", moved);
+            Assert.Single(Regex.Matches(moved, "Map \\("));
+            Assert.Single(Regex.Matches(moved, "pin: "));
+            Assert.Contains("route: 12.9716, 77.5946 -> 12.975, 77.6 -> 12.98, 77.605\n", moved);
         }
 
         [Fact]
@@ -29,6 +33,18 @@ namespace Veldevik.Tests
             Assert.Contains("pin: School Address at 12.982, 77.608", map);
             Assert.Contains("centred on 12.982, 77.608", map);
             Assert.DoesNotContain("Current Bus Position", map);
+            Assert.Single(Regex.Matches(phone.Do("wait 6"), "pin: School Address"));
+        }
+
+        [Fact]
+        public void WithNoRoutesAtAllEachRefreshShowsOneMap()
+        {
+            using var phone = new TestPhone();
+            ((JArray)phone.Server.Data["Transport"]).Clear();
+            phone.OpenTile("Ravi Rao", "Bus Tracker");
+            string map = phone.Do("wait 6");
+            Assert.Single(Regex.Matches(map, "Map \\("));
+            Assert.Single(Regex.Matches(map, "pin: School location"));
         }
 
         [Fact]

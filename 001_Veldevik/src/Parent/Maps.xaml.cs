@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
@@ -35,12 +36,26 @@ namespace Veldevik.Parent
             CallMapInterval();
         }
 
+        private CancellationTokenSource cancellationTokenSource;
         private async void CallMapInterval()
         {
-            // The source is local and Cancel is never called on it here, so the loop below keeps
-            // running while the process lives, even after the page is gone.
-            var cancellationTokenSource = new CancellationTokenSource();
+            // The loop runs while the page is shown: it is cancelled when the page disappears and
+            // started again when it reappears.
+            cancellationTokenSource = new CancellationTokenSource();
             await SetIntervalAsync(Interval, 5000, cancellationTokenSource.Token);
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            if (cancellationTokenSource.IsCancellationRequested)
+                CallMapInterval();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            cancellationTokenSource.Cancel();
         }
         PortalTransportDetails portalTransportDetails;
         TransportDetail transportDetail;
@@ -79,7 +94,7 @@ namespace Veldevik.Parent
                                 {
                                     if (latlangObj[0] != "" && latlangObj[1] != "")
                                     {
-                                        customMap.RouteCoordinates.Add(new Position(Convert.ToDouble(latlangObj[0].ToString().Trim()), Convert.ToDouble(latlangObj[1].ToString().Trim())));
+                                        customMap.RouteCoordinates.Add(new Position(Convert.ToDouble(latlangObj[0].ToString().Trim(), CultureInfo.InvariantCulture), Convert.ToDouble(latlangObj[1].ToString().Trim(), CultureInfo.InvariantCulture)));
                                     }                                    
                                 }
                             }
@@ -146,8 +161,8 @@ namespace Veldevik.Parent
                                 // first entry is read. An empty or missing array throws, and the
                                 // load falls back to the school location.
                                 var transportDetail = JsonConvert.DeserializeObject<TransportDetail>(resultForTransport);
-                                var latitude = Convert.ToDouble(transportDetail.Detail_data[0].Latitude.ToString().Trim());
-                                var longitude = Convert.ToDouble(transportDetail.Detail_data[0].Longitude.ToString().Trim());
+                                var latitude = Convert.ToDouble(transportDetail.Detail_data[0].Latitude.ToString().Trim(), CultureInfo.InvariantCulture);
+                                var longitude = Convert.ToDouble(transportDetail.Detail_data[0].Longitude.ToString().Trim(), CultureInfo.InvariantCulture);
                                 customMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(latitude, longitude), Distance.FromMiles(0.5)));
                                 Position position = new Position(latitude, longitude);
                                 Pin transportPin = new Pin
@@ -247,7 +262,8 @@ namespace Veldevik.Parent
                 {
                     customMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(lat, lon), Distance.FromMiles(0.3)));
                 }
-                MapContainer.Children.Add(customMap);
+                if (!MapContainer.Children.Contains(customMap))
+                    MapContainer.Children.Add(customMap);
             }
             catch (Exception exc)
             {
@@ -297,7 +313,7 @@ namespace Veldevik.Parent
         /// <summary>
         /// Each tick repeats the whole load: it fetches the records, re-reads the stops, and asks
         /// the tracker again. Unlike the first load, it reuses the existing customMap for the
-        /// non-empty case, so route points and pins from earlier ticks remain on it.
+        /// non-empty case, clearing the route points and pins of earlier ticks.
         /// </summary>
         async void Interval()
         {
@@ -310,6 +326,9 @@ namespace Veldevik.Parent
                     if (reportCardList.Count != 0)
                     {
                         portalTransportDetails = reportCardList.Find(data => data.StudentID == SelectedChildData.SelectedChild.StudentID);
+                        // The route and pins are drawn afresh on each tick.
+                        customMap.RouteCoordinates.Clear();
+                        customMap.Pins.Clear();
                         if (portalTransportDetails.StopsList != null)
                         {
                             foreach (var item in portalTransportDetails.StopsList)
@@ -321,7 +340,7 @@ namespace Veldevik.Parent
                                     {
                                         if (latlangObj[0] != "" && latlangObj[1] != "")
                                         {
-                                            customMap.RouteCoordinates.Add(new Position(Convert.ToDouble(latlangObj[0].ToString().Trim()), Convert.ToDouble(latlangObj[1].ToString().Trim())));
+                                            customMap.RouteCoordinates.Add(new Position(Convert.ToDouble(latlangObj[0].ToString().Trim(), CultureInfo.InvariantCulture), Convert.ToDouble(latlangObj[1].ToString().Trim(), CultureInfo.InvariantCulture)));
                                         }
                                     }
                                 }
@@ -371,8 +390,8 @@ namespace Veldevik.Parent
                                     // Only the first Detail_data entry is used. An empty array
                                     // throws and sends this tick to the school fallback.
                                     var transportDetail = JsonConvert.DeserializeObject<TransportDetail>(resultForTransport);
-                                    var latitude = Convert.ToDouble(transportDetail.Detail_data[0].Latitude.ToString().Trim());
-                                    var longitude = Convert.ToDouble(transportDetail.Detail_data[0].Longitude.ToString().Trim());
+                                    var latitude = Convert.ToDouble(transportDetail.Detail_data[0].Latitude.ToString().Trim(), CultureInfo.InvariantCulture);
+                                    var longitude = Convert.ToDouble(transportDetail.Detail_data[0].Longitude.ToString().Trim(), CultureInfo.InvariantCulture);
                                     customMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(latitude, longitude), Distance.FromMiles(0.5)));
                                     Position position = new Position(latitude, longitude);
                                     Pin transportPin = new Pin
@@ -386,15 +405,16 @@ namespace Veldevik.Parent
                             }
 
                         }
-                        // Adds customMap to MapContainer again on every tick, including when it is
-                        // already a child from an earlier load.
-                        MapContainer.Children.Add(customMap);
+                        // customMap is added only when it is not yet shown, e.g. after an empty list.
+                        if (!MapContainer.Children.Contains(customMap))
+                            MapContainer.Children.Add(customMap);
                         startTimer = true;
                     }
                     else
                     {
-                        // An empty list replaces customMap with a new instance. Later ticks add
-                        // their points and pins to that new map.
+                        // An empty list replaces customMap with a new instance, which takes the old
+                        // one's place on screen. Later ticks add their points and pins to that new map.
+                        MapContainer.Children.Remove(customMap);
                         customMap = new CustomMap()
                         {
                             MapType = MapType.Street,
