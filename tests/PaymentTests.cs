@@ -74,7 +74,9 @@ namespace Veldevik.Tests
             using var phone = new TestPhone();
             UseGateway(phone, "Atom_MultiProduct");
             phone.Server.GatewaysPay = true;
-            Assert.Contains("Atom payment of INR 4500 (TRANSPORT)", PayPartPaidInvoice(phone));
+            Assert.Contains("Atom payment of INR 4500 (Multi)", PayPartPaidInvoice(phone));
+            Assert.Equal("<products><product><id>TUITION</id><name>TUITION</name><amount>1000</amount></product>"
+                + "<product><id>TRANSPORT</id><name>TRANSPORT</name><amount>500</amount></product></products>", (string)phone.Server.Data["AtomPayments"].Last()["mprod"]);
             phone.FollowLink();
             phone.Do("answer Ok");
 

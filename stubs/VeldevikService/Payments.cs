@@ -140,7 +140,7 @@ namespace VeldevikService
                 {
                     ["AtomTxnId"] = RandomNumberGenerator.GetInt32(10000000, 99999999).ToString(),
                     ["MerchantID"] = (string)q["login"], ["MerchantTxnID"] = (string)q["txnid"], ["AMT"] = (string)q["amt"],
-                    ["TxnDate"] = (string)q["date"], ["udf9"] = (string)q["udf9"], ["ru"] = (string)q["ru"], ["VERIFIED"] = "Pending"
+                    ["TxnDate"] = (string)q["date"], ["udf9"] = (string)q["udf9"], ["ru"] = (string)q["ru"], ["mprod"] = (string)q["mprod"], ["VERIFIED"] = "Pending"
                 };
                 Table("AtomPayments").Add(payment);
                 Save();

@@ -58,7 +58,7 @@ namespace Veldevik.Parent
                     // amount plus the concession, compared as decimals. For example, 1000 = 600 +
                     // 400 settles it, while 1000 against 600 + 300 leaves it unpaid. Any of these
                     // strings that is not numeric makes Convert throw, and the catch below then
-                    // leaves both lists empty.
+                    // leaves both lists empty and shows the error.
                     if (Convert.ToDecimal(invoice.InvoiceAmount) == (Convert.ToDecimal(invoice.InvoicePaidAmount) + Convert.ToDecimal(invoice.InvoiceConcession)))
                     {
                         paid.Add(invoice);
@@ -96,9 +96,9 @@ namespace Veldevik.Parent
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
 
 
@@ -236,17 +236,18 @@ namespace Veldevik.Parent
                     {
                         groupInvoice.Add(child.InvoiceID);
                     }
-                    // The running total is the sum of the selected balances, held as a double. For
+                    // The running total is the sum of the selected balances, held as a double and
+                    // rounded to cents so no binary residue reaches the label or the gateway. For
                     // example, selecting balances 250.5 and 100 gives 350.5, and deselecting the
                     // 100 brings it back to 250.5.
-                    totalAmount += Convert.ToDouble(child.Balance);
+                    totalAmount = Math.Round(totalAmount + Convert.ToDouble(child.Balance), 2);
                     btn.BackgroundColor = Color.Green;
                 }
                 else
                 {
                     groupInvoice.Find(data => data == child.InvoiceID);
                     groupInvoice.Remove(child.InvoiceID);
-                    totalAmount -= Convert.ToDouble(child.Balance);
+                    totalAmount = Math.Round(totalAmount - Convert.ToDouble(child.Balance), 2);
                     btn.BackgroundColor = Color.White;
                 }
                 LblTotalAmount.Text = totalAmount.ToString();
@@ -301,20 +302,22 @@ namespace Veldevik.Parent
             {
                 var AtomConfig = new PaynetzConfig();
                 AtomConfig.Mode = Configuration.PAY_NET_Z_CONFIG_MODE;
+                AtomConfig.ProdMode = PaynetzConfig.PROD_MODE_MULTI;
                 var productlist = new List<ProdModel>();
                 var product = new ProdModel();
                 if (AtomConfig.Mode == PaynetzConfig.MODE_UAT)
                 {
-                    // Every pass overwrites the same product and config values. After the loop,
-                    // only the last item in MultiProductList is kept, and a single product is
-                    // added below.
+                    // Every pass overwrites the same config values and adds its item of
+                    // MultiProductList to the product list as a product of its own.
                     foreach (var item in paymentDetails.MultiProductList)
                     {
                         AtomConfig.Login = paymentDetails.LoginID;
                         AtomConfig.Password = paymentDetails.Password;
+                        product = new ProdModel();
                         product.Pid = item.Name;
                         product.Amount = item.Amount.ToString();
                         product.Name = item.Name;
+                        productlist.Add(product);
                         AtomConfig.ReqHashKey = paymentDetails.EncryptedString;
                         AtomConfig.ResHashKey = paymentDetails.CSKKey;
 
@@ -326,16 +329,17 @@ namespace Veldevik.Parent
                     {
                         AtomConfig.Login = paymentDetails.LoginID;
                         AtomConfig.Password = paymentDetails.Password;
+                        product = new ProdModel();
                         product.Pid = item.Name;
                         product.Amount = item.Amount.ToString();
                         product.Name = item.Name;
+                        productlist.Add(product);
                         AtomConfig.ReqHashKey = paymentDetails.EncryptedString;
                         AtomConfig.ResHashKey = paymentDetails.CSKKey;
 
                     }
                 }
 
-                productlist.Add(product);
                 var atom = new Paynetz.model.Paynetz(AtomConfig);
                 atom.products = productlist;
                 atom.CustAcc = paymentDetails.CustomerAccountNumber;
@@ -343,7 +347,7 @@ namespace Veldevik.Parent
                 // amounts.
                 atom.Amount = totalAmount.ToString();
                 // An empty DbName is replaced with a fixed placeholder. A null DbName would throw
-                // and be swallowed by the catch.
+                // and the catch would show the error.
                 atom.TransactionId = SelectedChildData.SessionDetails.DbName.Equals("") ? "Test Name" : SelectedChildData.SessionDetails.DbName;
                 atom.ClientCode = paymentDetails.ClientCode;
                 // Quoting the slashes keeps them literal, so the current culture's date separator
@@ -372,9 +376,9 @@ namespace Veldevik.Parent
                 };
                 await Navigation.PushModalAsync(atompaymentModel);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
         async void AtomPaymentGateWay(PortalPaymentGateway paymentDetails)
@@ -437,9 +441,9 @@ namespace Veldevik.Parent
                 };
                 await Navigation.PushModalAsync(atompaymentModel);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
         void ICICIPaymentGateWay(PortalPaymentGateway paymentDetails)
@@ -455,7 +459,7 @@ namespace Veldevik.Parent
             try
             {
                 // The unpaid list stays hidden while the server records the payment. The catch
-                // shows it again if recording fails.
+                // shows it again, and the error, if recording a gateway's answer fails.
                 UnPaidInvoicesList.IsVisible = false;
                 SelectedChildData.SessionDetails.StatusMessage = res.Status;
                 SelectedChildData.SessionDetails.TransactionAmount = totalAmount.ToString();
@@ -479,9 +483,12 @@ namespace Veldevik.Parent
                 await DisplayAlert("Payment", "Payment done", "Ok");
                 await Navigation.PopAsync();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 UnPaidInvoicesList.IsVisible = true;
+                // A payment cancelled with Close carries no Udf9 and is no error to show.
+                if (res.Udf9 != null)
+                    await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
         /// <summary>

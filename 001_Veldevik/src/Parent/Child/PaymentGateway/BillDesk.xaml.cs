@@ -30,8 +30,9 @@ namespace Veldevik.Parent.Child.PaymentGateway
         {
             // Shows each loaded address above the browser.
             lblURL.Text = e.Url;
-            // When the common gateway page loads, its own address is assigned back to the browser.
-            if (e.Url.EndsWith("pgidsk/PGICommonGateway"))
+            // When the common gateway page loads, its own address is assigned back to the browser,
+            // once: the load that this starts does not assign it again.
+            if (e.Url.EndsWith("pgidsk/PGICommonGateway") && (Browser.Source as UrlWebViewSource)?.Url != e.Url)
             {
                 Browser.Source = e.Url;
             }
