@@ -49,6 +49,24 @@ namespace Veldevik.Tests
         }
 
         [Fact]
+        public void AComplaintThatCannotBeSavedOrOpenedSaysSo()
+        {
+            using var phone = new TestPhone();
+            phone.OpenTile("Ravi Rao", "Complaints");
+            phone.Do("tap Add");
+            phone.Server.Dispose();
+            phone.Do("type 1 The driver drives too fast.");
+            phone.Do("pick Select Transport");
+            Assert.Contains("[ALERT] Error", phone.Do("tap Save"));
+            phone.Do("answer Ok");
+            phone.Do("back");
+            phone.Do("answer Ok");
+            Assert.Contains("[ALERT] Error", phone.Do("tap 6"));
+            phone.Do("answer Ok");
+            Assert.Contains("=== Parent App - Communication ===", phone.Do("answer Ok"));
+        }
+
+        [Fact]
         public void AResolvedComplaintOpensReadOnly()
         {
             using var phone = new TestPhone();
@@ -74,6 +92,11 @@ namespace Veldevik.Tests
             phone.Do("type 4 Thank you!");
             Assert.Contains("[4] (row) Thank you!  {#FFD3FFC4}\n[5] Entry \"\":  ", phone.Do("tap Send"));
             Assert.Contains("(row) Mr. Das (English)", phone.Do("tap Back"));
+
+            phone.Do("tap Iyer");
+            phone.Server.Dispose();
+            phone.Do("type 5 See you then.");
+            Assert.Contains("[ALERT] Error", phone.Do("tap Send"));
         }
     }
 }

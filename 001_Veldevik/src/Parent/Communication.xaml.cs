@@ -33,11 +33,13 @@ namespace Veldevik.Parent
                 communication = await new HttpFactory().GetDataAsync<List<CommunicationModel>>("PortalComplaintList",
                     "LoginSessionDetails", "fetch",
                     JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
-                // This shows the full list even when the picker is set to Open or Resolved.
+                // The picker's filter is applied again to the reloaded list.
                 CommunicationList.ItemsSource = communication;
+                CommunicationStatus_SelectedIndexChanged(CommunicationStatus, EventArgs.Empty);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 

@@ -50,9 +50,9 @@ namespace Veldevik.Parent
                     comm.PhoneNumber = communication.PhoneNumber;
                     comm.Status = communication.Status;
                     comm.DetailID = communication.ComplaintOnID;
-                    // Single throws when no entry or more than one entry matches the ID. The catch
-                    // below then skips the binding, and the form shows no values.
-                    ComplaintsOn ch = communicationList.Single(data => data.DetailID == communication.ComplaintOnID);
+                    // With no entry matching the ID, the picker shows no subject and the rest of
+                    // the form is still bound.
+                    ComplaintsOn ch = communicationList.FirstOrDefault(data => data.DetailID == communication.ComplaintOnID);
                     // Assigning SelectedItem raises SelectedIndexChanged, which copies the entry's
                     // DetailID into comm.ComplaintOnID.
                     ExamListPicker.SelectedItem = ch;
@@ -123,7 +123,10 @@ namespace Veldevik.Parent
             }
             catch (System.Exception ex)
             {
-
+                // Without the subjects the form cannot be filled, so it is closed rather than
+                // left blank for a save over the complaint.
+                await DisplayAlert("Error", ex.Message, "Ok");
+                await Navigation.PopAsync();
             }
         }
         private async void btnSave_Clicked(object sender, EventArgs e)
@@ -166,7 +169,7 @@ namespace Veldevik.Parent
             }
             catch (System.Exception ex)
             {
-
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 

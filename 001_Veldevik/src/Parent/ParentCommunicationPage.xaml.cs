@@ -78,8 +78,9 @@ namespace Veldevik.Parent
                 // the template selector then places as a parent bubble.
                 CommunicationPage();
             }
-            catch (Exception)
-            { 
+            catch (Exception ex)
+            {
+                await DisplayAlert("Error", ex.Message, "Ok");
             } 
 
         }
