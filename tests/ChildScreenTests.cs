@@ -75,6 +75,9 @@ namespace Veldevik.Tests
             using var phone = new TestPhone();
             ThisMonthsRecords(phone);
             DateTime today = DateTime.Now;
+            DateTime first = new DateTime(today.Year, today.Month, 1);
+            phone.Server.Data["Calendars"][0]["StartDate"] = first.AddMonths(-1).AddDays(-1);
+            phone.Server.Data["Calendars"][0]["EndDate"] = first.AddMonths(1);
 
             phone.OpenTile("Meera Rao", "Attendance");
             Assert.Contains(today.AddMonths(1).ToString("MMMM`yy"), phone.Do("tap 2"));
@@ -145,6 +148,31 @@ namespace Veldevik.Tests
             string marking = phone.Do("tap Marking Period Grade");
             Assert.Contains("45/A1", marking);
             Assert.Contains("39/B1", marking);
+
+            phone.Do("tap Term Based Grade");
+            phone.Do("pick \"Select Marking Period\" Quarter 1");
+            phone.Do("tap Marking Period Grade");
+            phone.Do("pick \"Select marking\" Quarter 2");
+            phone.Do("tap Term Based Grade");
+            Assert.Matches("MATH.*\\n39\\nB1", phone.Do("pick \"Select Term\" Term 2"));
+        }
+
+        [Fact]
+        public void ChildScreensSayWhenTheServerCannotBeReached()
+        {
+            using var phone = new TestPhone();
+            phone.OpenTile("Ravi Rao", "Homework");
+            phone.Server.Dispose();
+            Assert.Contains("[ALERT] Error", phone.Do("tap Download"));
+            phone.Do("answer Ok");
+            phone.Do("back");
+            phone.Do("back");
+            foreach (string tile in new[] { "Calendar", "Exam", "Report Card" })
+            {
+                Assert.Contains("[ALERT] Error", phone.Do("tap \"" + tile + "\""));
+                phone.Do("answer Ok");
+                phone.Do("back");
+            }
         }
 
         [Fact]

@@ -25,6 +25,8 @@ namespace VeldevikService
             targets["PortalHomeWorkList"] = c => new JArray(OfStudent(c, "Homework"));
             targets["PortalHomeWorkAttachmentList"] = c => new JArray(Where("HomeworkAttachments", ("HomeWorkID", c.Param["HomeWorkID"])));
             targets["PortalDiaryList"] = c => new JArray(OfStudent(c, "Diary").OrderByDescending(d => (DateTime)d["Date"]));
+            targets["PortalAddressList"] = c => new JArray(OfStudent(c, "Children").Select(child => new JObject { ["HouseNumber"] = child["HouseNumber"],
+                ["Street"] = child["Street"], ["Addres"] = child["Address"], ["City"] = child["City"], ["ZipCode"] = child["ZipCode"], ["IsHome"] = true }));
             targets["PortalAchievementList"] = c => new JArray(OfStudent(c, "Achievements"));
             targets["PortalPocketMoneyList"] = c => new JArray(OfStudent(c, "PocketMoney").Where(r => Same(r["Tab"], Tab(c))));
             targets["ChildrenDashBorad"] = c => new JObject { ["AnnouncementList"] = new JArray(Where("Announcements", ("SchoolYearID", c.Param["SchoolYearID"]))) };

@@ -36,8 +36,9 @@ namespace Veldevik.Parent
 				// formats each Date as day-month-year.
 				ChildrenList.ItemsSource = achievements.OrderByDescending(data=>data.Date);
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				await DisplayAlert("Error", ex.Message, "Ok");
 			}
 		}
 

@@ -17,6 +17,7 @@ namespace Veldevik.Parent
         public Address()
         {
             InitializeComponent();
+            GetAddress();
         }
 
         /// <summary>
@@ -24,13 +25,14 @@ namespace Veldevik.Parent
         /// </summary>
         private async void GetAddress()
         {
-            // Any failure is caught, and the page keeps the text from its XAML.
+            // Any failure is caught, and the address lines stay empty.
             try
             {
                 HttpFactory http = new HttpFactory();
                 // The selected child's session details are sent as a JSON string, so
                 // SelectedChildData.SessionDetails must be set first.
                 List<AddressModel> addressModel = await http.GetDataAsync<List<AddressModel>>("PortalAddressList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
+                BindingContext = addressModel.Find(address => address.IsHome) ?? addressModel[0];
 
             }
             catch (Exception)

@@ -130,12 +130,13 @@ namespace Veldevik.Parent
                 AnnouncementContainerLoader.IsVisible = true;
                 ActivityIndicatorLoader.IsVisible = false;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 // On any exception the content is shown again, along with any cards added before
-                // the failure. No error is displayed.
+                // the failure, and the error is displayed.
                 AnnouncementContainerLoader.IsVisible = true;
                 ActivityIndicatorLoader.IsVisible = false;
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
            
 

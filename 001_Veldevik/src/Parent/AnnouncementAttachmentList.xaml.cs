@@ -77,7 +77,7 @@ namespace Veldevik.Parent
             }
             catch(Exception ex)
             {
-
+                DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 

@@ -56,7 +56,7 @@ namespace Veldevik.Parent
                 SelectedChildData.SessionDetails.ActiveStudentId = SelectedChildData.SelectedChild.StudentID;
                 List<CalendarModel> calendardetail = await httpftry.GetDataAsync<List<CalendarModel>>("PortalCalendarList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
                 // Only the first calendar returned is used. An empty list throws here and the
-                // catch leaves holidayList empty.
+                // catch shows the error and leaves holidayList empty.
                 SelectedChildData.SessionDetails.StudentCalendarID = calendardetail[0].CalendarID;
                 SelectedChildData.SessionDetails.AttendanceMonth = DateTime.Today.Month;
                 SelectedChildData.SessionDetails.AttendanceYear = DateTime.Today.Year;
@@ -76,6 +76,7 @@ namespace Veldevik.Parent
             }
             catch (Exception ex)
             {
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 
@@ -120,10 +121,10 @@ namespace Veldevik.Parent
 
                 caltoday = caltoday.AddMonths(changemonthcounter);
 
-                // The displayed month is accepted only while caltoday lies between the first and
-                // last dated calendar entries. If no entries loaded, both bounds stay
+                // The displayed month is accepted only while it lies between the months of the
+                // first and last dated calendar entries. If no entries loaded, both bounds stay
                 // DateTime.MinValue, so every month change is refused.
-                if ((caltoday >= holidayStartDate) && (caltoday <= holidayEndDate))
+                if ((caltoday.Year * 12 + caltoday.Month >= holidayStartDate.Year * 12 + holidayStartDate.Month) && (caltoday.Year * 12 + caltoday.Month <= holidayEndDate.Year * 12 + holidayEndDate.Month))
                 {
                     CalendarHeader.BindingContext = caltoday;
                     SetCalendarTemplate(caltoday);
@@ -172,6 +173,9 @@ namespace Veldevik.Parent
                 SelectedChildData.SessionDetails.AttendanceYear = today.Year;
                 SelectedChildData.SessionDetails.AttendanceMonth = today.Month;
                 attendancelist = await httpftry.GetDataAsync<List<AttendanceModel>>("PortalAttendanceList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
+                // A later month change has already cleared the grid and refilled calendar; only
+                // the redraw for the month now shown adds cells.
+                if (today.Year != caltoday.Year || today.Month != caltoday.Month) return;
 
                 // If both lists are empty, no cells are added and the grid shows only the weekday
                 // header row.
@@ -207,13 +211,13 @@ namespace Veldevik.Parent
 
                                     // Only absent records raise an alert. An empty comment shows
                                     // "No remarks" instead, and taps on present days show nothing.
-                                    if (stackLayout.Code.ToLowerInvariant().Equals("absent") && stackLayout.Comments.Equals(""))
+                                    if ((stackLayout.Code.ToLowerInvariant().Equals("absent") || stackLayout.Code.ToLowerInvariant().Equals("a")) && string.IsNullOrEmpty(stackLayout.Comments))
                                     {
                                         DisplayAlert(Convert.ToDateTime(stackLayout.Date).Day
                                        + "-" + Convert.ToDateTime(stackLayout.Date).Month
                                        + "-" + Convert.ToDateTime(stackLayout.Date).Year, "No remarks", "Ok");
                                     }
-                                    else if (stackLayout.Code.ToLowerInvariant().Equals("absent"))
+                                    else if (stackLayout.Code.ToLowerInvariant().Equals("absent") || stackLayout.Code.ToLowerInvariant().Equals("a"))
                                     {
                                         DisplayAlert(Convert.ToDateTime(stackLayout.Date).Day
                                       + "-" + Convert.ToDateTime(stackLayout.Date).Month
@@ -247,7 +251,7 @@ namespace Veldevik.Parent
                             HorizontalTextAlignment = TextAlignment.Center,
                         };
 
-                        // Blank leading cells reset holidayIterator, so it reaches 0 on day 1.
+                        // Blank leading cells have no calendar entry.
                         if (calendar[i] == "")
                         {
                             holidayIterator = -1;
@@ -258,18 +262,16 @@ namespace Veldevik.Parent
                             // them back into 7 to match the record's day. model is null when no
                             // record exists for that day.
                             model = orderedAttendancelist.Find(attendance => (Convert.ToInt16(attendance.Date?.Day) == Convert.ToInt16(calendar[i])));
-                            // holidayIterator moves one step per day cell, so it stays equal to
-                            // the day index only while each day matches the next holiday entry. A
-                            // mismatch resets it to -1, and the next day starts again at index 0.
-                            holidayIterator++;
+                            // holidayIterator is the index of this day's calendar entry, or -1
+                            // when the calendar has no entry for the day.
+                            holidayIterator = orderedholidaylist.FindIndex(holiday => holiday.Date?.Day == Convert.ToInt16(calendar[i]));
                             // firstDay advances once for each numbered cell, so while cell N is
                             // drawn it already holds day N+1 of the month.
                             firstDay = firstDay.AddDays(1);
                         }
 
-                        // Cells are coloured only when the current holiday entry falls on this
-                        // day. A day with only an attendance record is not coloured when this
-                        // check fails.
+                        // Cells are coloured only when the calendar has an entry for this day. A
+                        // day with only an attendance record is not coloured.
                         if (holidayIterator != -1 && holidayIterator < orderedholidaylist.Count)
                         {
                             if ((orderedholidaylist[holidayIterator].Date?.Day == Convert.ToInt16(calendar[i])))
@@ -355,6 +357,7 @@ namespace Veldevik.Parent
             }
             catch (Exception ex)
             {
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 

@@ -31,7 +31,7 @@ namespace Veldevik.Parent
                 SelectedChildData.SessionDetails.ActiveStudentId = SelectedChildData.SelectedChild.StudentID;
                 HttpFactory http = new HttpFactory();
                 // Only the first calendar returned is used; an empty list throws, the catch
-                // swallows it, and the page stays empty.
+                // shows the error, and the page stays empty.
                 var calendar = (await http.GetDataAsync<System.Collections.Generic.List<CalendarModel>>("PortalCalendarList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails)))[0];
                 // The detail request sends this calendar ID inside the session, so GetCalendarList
                 // must run only after it is stored.
@@ -40,8 +40,9 @@ namespace Veldevik.Parent
                 GetCalendarList();
             }
 
-            catch (Exception)
+            catch (Exception ex)
             {
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 
@@ -66,8 +67,9 @@ namespace Veldevik.Parent
                 HolidayList.ItemsSource = Holidays.OrderBy(data => data.Date);
             }
 
-            catch (Exception)
+            catch (Exception ex)
             {
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 

@@ -24,7 +24,7 @@ namespace Veldevik.Parent
 
         /// <summary>
         /// async void lets the constructor start the load without waiting; the page shows empty
-        /// until it completes, and any failure is swallowed by the catch.
+        /// until it completes, and the catch shows any failure in an alert.
         /// </summary>
         public async void GetExam()
         {
@@ -48,7 +48,7 @@ namespace Veldevik.Parent
                         // characters, and only the first 5 are kept (e.g. "09:30:00-12:00:00"
                         // gives "09:30" and "12:00"). A range with no '-' or a half shorter than 5
                         // characters throws, and the catch below then abandons the whole load,
-                        // leaving the picker empty.
+                        // leaving the picker empty, and shows the error.
                         var words = item.ExamTime.Split('-');
 
                         var startTime = words[0].Substring(0, 5);
@@ -93,9 +93,9 @@ namespace Veldevik.Parent
 
             }
 
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 

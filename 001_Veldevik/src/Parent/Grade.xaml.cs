@@ -26,7 +26,7 @@ namespace Veldevik.Parent
         {
             InitializeComponent();
             // GetGrades is async void and is not awaited. The constructor returns at once and the
-            // tabs fill in later, and any failure is silently ignored.
+            // tabs fill in later, and any failure is shown in an alert.
             GetGrades();
         }
 
@@ -41,7 +41,7 @@ namespace Veldevik.Parent
                 var result = await client.GetDataAsync<List<StudentGradeReportModel>>("PortalStudentGradeReportList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
                 termBasedGrades = result;
                 // An empty list leaves all pickers empty and both tabs blank. A null result throws
-                // here and is swallowed by the catch, with the same visible outcome.
+                // here and the catch shows the error.
                 if (termBasedGrades.Count != 0)
                 {
                     var termList = termBasedGrades.Select(data => data.TermName).Distinct().ToArray();
@@ -66,8 +66,9 @@ namespace Veldevik.Parent
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 
@@ -376,12 +377,11 @@ namespace Veldevik.Parent
                 // renders the marking tab, and GetGrades then renders it again.
                 if (currentMarkingList != "")
                 {
-                    // This shares currentMarkingList with pickerMarking. A choice on this tab also
-                    // changes the marking period the term tab filters by on its next refresh, but
-                    // pickerMarking still shows its old item.
-                    currentMarkingList = picker.SelectedItem.ToString();
+                    // The choice is kept to this tab; the term tab goes on filtering by the marking
+                    // period its own picker shows.
+                    string markingPeriod = picker.SelectedItem.ToString();
                     var activestudentMarkingGrades = termBasedGrades.FindAll(student => student.StudentID == SelectedChildData.SelectedChild.StudentID);
-                    SetMarkingBasedGradesContainer(activestudentMarkingGrades, currentMarkingList);
+                    SetMarkingBasedGradesContainer(activestudentMarkingGrades, markingPeriod);
                 }
             }
             catch (Exception)

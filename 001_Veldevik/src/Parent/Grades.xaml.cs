@@ -25,7 +25,8 @@ namespace Veldevik.Parent
 
         /// <summary>
         /// Loads both tabs one after the other when the page is built. An exception here stops the
-        /// remaining steps, so if the term fetch throws, the marking-period tab stays empty too.
+        /// remaining steps, so if the term fetch throws, the marking-period tab stays empty too;
+        /// the error is shown in an alert.
         /// </summary>
         public async void GetGradesList()
         {
@@ -60,8 +61,9 @@ namespace Veldevik.Parent
                 SetMarkingPeriodReportGrid(markingPeriodReportData);
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 

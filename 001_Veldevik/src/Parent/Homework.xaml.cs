@@ -22,8 +22,8 @@ namespace Veldevik.Parent
             GetHomeworks();
         }
         /// <summary>
-        /// async void, so nothing awaits it. Any failure, including a null result, is swallowed and
-        /// leaves the list empty.
+        /// async void, so nothing awaits it. Any failure, including a null result, is shown in an
+        /// alert and leaves the list empty.
         /// </summary>
         async void GetHomeworks()
         {
@@ -43,8 +43,9 @@ namespace Veldevik.Parent
 
                 HomeworkList.ItemsSource = _list;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
         /// <summary>

@@ -39,11 +39,12 @@ namespace Veldevik.Parent
             }
             catch (Exception ex)
             {
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
         /// <summary>
         /// CommandParameter is bound to the row's item, so the tap parameter is the attachment
-        /// itself; a null item or null bytes end in the catch.
+        /// itself; a null item or null bytes end in the catch, which shows the error.
         /// </summary>
         private void Download_TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
@@ -56,6 +57,7 @@ namespace Veldevik.Parent
             }
             catch (Exception ex)
             {
+                DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 

@@ -204,10 +204,11 @@ namespace Veldevik.Parent
                 DashboardContainer.IsVisible = true;
                 DashboardLoder.IsVisible = false;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 DashboardContainer.IsVisible = true;
                 DashboardLoder.IsVisible = false;
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
         /// <summary>

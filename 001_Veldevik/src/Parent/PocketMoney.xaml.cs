@@ -26,7 +26,7 @@ namespace Veldevik.Parent
 
         /// <summary>
         /// Runs as async void from the constructor, so the page appears before the data arrives.
-        /// Any failure leaves the labels and lists empty.
+        /// Any failure leaves the labels and lists empty and is shown in an alert.
         /// </summary>
         async void getChildInvoices()
         {
@@ -71,10 +71,9 @@ namespace Veldevik.Parent
 
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
-
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 
