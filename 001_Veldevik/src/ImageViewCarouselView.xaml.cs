@@ -55,9 +55,9 @@ namespace Veldevik
                     if (item.Image != null)
                     {
                         stream = new MemoryStream(item.Image);
-                        // The lambda hands back the same stream each time it is called, so a
-                        // second read starts at the position where the first one ended.
-                        imageSources.Add(new ImageList() { imageByteArray = ImageSource.FromStream(() => stream), ID = item.ID }); 
+                        // The lambda hands back a fresh copy of the bytes each time it is called, so
+                        // every load reads the whole picture.
+                        imageSources.Add(new ImageList() { imageByteArray = ImageSource.FromStream(() => new MemoryStream(stream.ToArray())), ID = item.ID }); 
                     }
                 }
             }

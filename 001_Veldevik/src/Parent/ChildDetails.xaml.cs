@@ -44,8 +44,8 @@ namespace Veldevik.Parent
                 if (SelectedChildData.SelectedChild.Picture != null)
                 {
                     var strem = new MemoryStream(SelectedChildData.SelectedChild.Picture);
-                    // The factory always returns this same stream instance.
-                    ChildImage.Source = ImageSource.FromStream(() => { return strem; });
+                    // The factory returns a fresh copy of this stream on every call.
+                    ChildImage.Source = ImageSource.FromStream(() => { return new MemoryStream(strem.ToArray()); });
                 }
 
                 else

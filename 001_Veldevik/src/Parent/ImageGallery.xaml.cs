@@ -157,7 +157,7 @@ namespace Veldevik.Parent
                     }
                     Image objImage = new Image
                     {
-                        Source = ImageSource.FromStream(() => stream1),
+                        Source = ImageSource.FromStream(() => new MemoryStream(stream1.ToArray())),
                         Aspect = Aspect.AspectFill,
                         HorizontalOptions = LayoutOptions.Fill,
                         Margin = 5,
@@ -252,8 +252,8 @@ namespace Veldevik.Parent
                         {
                         }
                     };
-                    // FromStream's lambda returns this same stream on every call, so the item's
-                    // bytes become the image source.
+                    // FromStream's lambda returns a fresh copy of this stream on every call, so
+                    // each load reads the item's bytes from the start.
                     MemoryStream stream1 = new MemoryStream();
                     if (items.Image != null)
                     {
@@ -261,7 +261,7 @@ namespace Veldevik.Parent
                     }
                     Image objImage = new Image
                     {
-                        Source = ImageSource.FromStream(() => stream1),
+                        Source = ImageSource.FromStream(() => new MemoryStream(stream1.ToArray())),
                         WidthRequest = 80,
                         HeightRequest = 80,
                         Aspect = Aspect.Fill,

@@ -80,6 +80,7 @@ namespace Veldevik.Parent
             }
             catch (System.Exception ex)
             {
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 
@@ -145,6 +146,7 @@ namespace Veldevik.Parent
             }
             catch (System.Exception ex)
             {
+                ((ListView)sender).SelectedItem = null;
             }
         }
 

@@ -36,9 +36,9 @@ namespace Veldevik.Parent
                     // Each image gets its own MemoryStream because a stream is consumed as it is
                     // read. Sharing one stream would leave the second image reading from its end.
                     System.IO.MemoryStream stream1 = new System.IO.MemoryStream(SelectedChildData.SelectedChild.Picture);
-                    ChildImage.Source = ImageSource.FromStream(() => stream1);
+                    ChildImage.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(stream1.ToArray()));
                     System.IO.MemoryStream stream2 = new System.IO.MemoryStream(SelectedChildData.SelectedChild.Picture);
-                    ProfileChildImage.Source = ImageSource.FromStream(() => stream2);
+                    ProfileChildImage.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(stream2.ToArray()));
                 }
                 else
                 {

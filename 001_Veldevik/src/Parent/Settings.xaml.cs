@@ -28,7 +28,7 @@ namespace Veldevik.Parent
                 else
                 {
                     var stream = new MemoryStream(SelectedChildData.SessionDetails.Picture);
-                    UserImage.Source = ImageSource.FromStream(() => stream);
+                    UserImage.Source = ImageSource.FromStream(() => new MemoryStream(stream.ToArray()));
                 }
                 
             }

@@ -57,7 +57,7 @@ namespace Veldevik.Parent
             }
             catch (Exception ex)
             {
-                
+                DisplayAlert("Error", ex.Message, "Ok");
             }
            
         }

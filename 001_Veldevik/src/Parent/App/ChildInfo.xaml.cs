@@ -21,7 +21,7 @@ namespace Veldevik.Parent.App
             else
             {
                 var stream = new System.IO.MemoryStream(SelectedChildData.SelectedChild.Picture);
-                ChildImage.Source = ImageSource.FromStream(() => stream);
+                ChildImage.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(stream.ToArray()));
             }
         }
 

@@ -83,7 +83,7 @@ namespace Veldevik.Parent.App
             }
             catch (Exception ex)
             {
-
+                DisplayAlert("Error", ex.Message, "Ok");
             }
         }
     }
