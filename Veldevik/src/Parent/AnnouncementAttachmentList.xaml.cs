@@ -15,20 +15,20 @@ namespace Veldevik.Parent
             InitializeComponent();
         }
 
-        public AnnouncementAttachmentList(AnnouncementsModel homework)
+        public AnnouncementAttachmentList(AnnouncementsModel announcement)
         {
             InitializeComponent();
-            // GetHomeworks is async void and returns at its first await, so the heading and
+            // GetAttachments is async void and returns at its first await, so the heading and
             // message below are set while the attachment fetch is still running.
-            GetHomeworks(homework);
-            heading.Text = homework.Heading;
-            message.Text = homework.Message;
+            GetAttachments(announcement);
+            heading.Text = announcement.Heading;
+            message.Text = announcement.Message;
 
 
 
         }
 
-        private async void GetHomeworks(AnnouncementsModel homework)
+        private async void GetAttachments(AnnouncementsModel announcement)
         {
             try
             {
@@ -39,7 +39,7 @@ namespace Veldevik.Parent
                 HttpFactory httpFactory = new HttpFactory();
                 var data = SelectedChildData.SessionDetails;
                 data.EAttachmentType = EAttachmentType.Announcement;
-                data.AnnousementID = homework.AnnouncementID;
+                data.AnnousementID = announcement.AnnouncementID;
                  // The request serializes SelectedChildData.SessionDetails itself, so the
                  // attachment type and announcement ID set just above are what select this
                  // announcement's files; setting them after this call would fetch the wrong list.
@@ -52,7 +52,7 @@ namespace Veldevik.Parent
 
                 // Each row binds to a PortalAttachments item, and its tap passes that item back as
                 // the gesture's parameter.
-                HomeworkAttachments.ItemsSource = list;
+                AnnouncementAttachments.ItemsSource = list;
                 AnnouncementContainer.IsVisible = true;
 
                 ActivityIndicatorLoader.IsVisible = false;
@@ -72,8 +72,7 @@ namespace Veldevik.Parent
                 // CommandParameter is bound to the whole row item, so the parameter is the tapped
                 // PortalAttachments.
                 var attachmentData = ((TappedEventArgs)e).Parameter as PortalAttachments;
-                var data = attachmentData.Attachment;
-                DependencyService.Get<IDownloadManager>().SaveFileToDisk(attachmentData.FileName, data);
+                DependencyService.Get<IDownloadManager>().SaveFileToDisk(attachmentData.FileName, attachmentData.Attachment);
             }
             catch(Exception ex)
             {
@@ -85,9 +84,7 @@ namespace Veldevik.Parent
         {
             // The CommandParameter string must match one of the case labels exactly; any other
             // value shows an "Invalid Operation" alert.
-            string Menu = ((ToolbarItem)sender).CommandParameter as string;
-
-            switch (Menu)
+            switch (((ToolbarItem)sender).CommandParameter as string)
             {
                 case "Profile":
                     Navigation.PushAsync(new ProfilePage());

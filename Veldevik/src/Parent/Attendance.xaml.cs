@@ -20,7 +20,7 @@ namespace Veldevik.Parent
         DateTime holidayStartDate;  
         DateTime holidayEndDate;
 
-        HttpFactory httpftry = new HttpFactory();
+        HttpFactory httpFactory = new HttpFactory();
         ChildrenDetails selectedchild = SelectedChildData.SelectedChild;
 
         public Attendance()
@@ -54,13 +54,13 @@ namespace Veldevik.Parent
             try
             {
                 SelectedChildData.SessionDetails.ActiveStudentId = SelectedChildData.SelectedChild.StudentID;
-                List<CalendarModel> calendardetail = await httpftry.GetDataAsync<List<CalendarModel>>("PortalCalendarList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
+                List<CalendarModel> calendardetail = await httpFactory.GetDataAsync<List<CalendarModel>>("PortalCalendarList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
                 // Only the first calendar returned is used. An empty list throws here and the
                 // catch shows the error and leaves holidayList empty.
                 SelectedChildData.SessionDetails.StudentCalendarID = calendardetail[0].CalendarID;
                 SelectedChildData.SessionDetails.AttendanceMonth = DateTime.Today.Month;
                 SelectedChildData.SessionDetails.AttendanceYear = DateTime.Today.Year;
-                holidayList = await httpftry.GetDataAsync<List<CalendarListModel>>("PortalCalendarDetailList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
+                holidayList = await httpFactory.GetDataAsync<List<CalendarListModel>>("PortalCalendarDetailList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
                 // SetCalendarTemplate is async void and is not awaited, so the bounds below are
                 // set while its attendance request may still be pending.
                 SetCalendarTemplate(today);
@@ -106,15 +106,15 @@ namespace Veldevik.Parent
         {
             try
             {
-                var tapGestureRecognizer = (TappedEventArgs)e;
+                var tappedEventArgs = (TappedEventArgs)e;
 
                 // The tap parameter is matched case-insensitively. Any other value leaves
                 // changemonthcounter at its value from the previous tap.
-                if (tapGestureRecognizer.Parameter.ToString().ToLower() == "next")
+                if (tappedEventArgs.Parameter.ToString().ToLower() == "next")
                 {
                     changemonthcounter = 1;
                 }
-                else if (tapGestureRecognizer.Parameter.ToString().ToLower() == "previous")
+                else if (tappedEventArgs.Parameter.ToString().ToLower() == "previous")
                 {
                     changemonthcounter = -1;
                 }
@@ -131,11 +131,11 @@ namespace Veldevik.Parent
                 }
                 else
                 {
-                    if (tapGestureRecognizer.Parameter.ToString().ToLower() == "next")
+                    if (tappedEventArgs.Parameter.ToString().ToLower() == "next")
                     {
                         changemonthcounter = -1;
                     }
-                    else if (tapGestureRecognizer.Parameter.ToString().ToLower() == "previous")
+                    else if (tappedEventArgs.Parameter.ToString().ToLower() == "previous")
                     {
                         changemonthcounter = 1;
                     }
@@ -172,7 +172,7 @@ namespace Veldevik.Parent
                 //ONLY FOR CALENDAR
                 SelectedChildData.SessionDetails.AttendanceYear = today.Year;
                 SelectedChildData.SessionDetails.AttendanceMonth = today.Month;
-                attendancelist = await httpftry.GetDataAsync<List<AttendanceModel>>("PortalAttendanceList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
+                attendancelist = await httpFactory.GetDataAsync<List<AttendanceModel>>("PortalAttendanceList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
                 // A later month change has already cleared the grid and refilled calendar; only
                 // the redraw for the month now shown adds cells.
                 if (today.Year != caltoday.Year || today.Month != caltoday.Month) return;
@@ -182,11 +182,11 @@ namespace Veldevik.Parent
                 if (attendancelist.Count != 0 || holidayList.Count != 0)
                 {
                     // Both lists are narrowed to the displayed month and sorted by date, so
-                    // holidayIterator can walk the holiday list in step with the days.
+                    // holidayIndex can walk the holiday list in step with the days.
                     List<CalendarListModel> orderedholidaylist = holidayList.OfType<CalendarListModel>().Where(s => ((s.Date?.Month == today.Month) && (s.Date?.Year == today.Year))).OrderBy(o => o.Date).ToList();
                     List<AttendanceModel> orderedAttendancelist = attendancelist.OfType<AttendanceModel>().Where(s => ((s.Date?.Month == today.Month) && (s.Date?.Year == today.Year))).OrderBy(o => o.Date).ToList();
 
-                    int holidayIterator = -1;
+                    int holidayIndex = -1;
                     AttendanceModel model = new AttendanceModel();
                     for (int i = 0; i < calendar.Count; i++)
                     {
@@ -200,28 +200,28 @@ namespace Veldevik.Parent
                                 // is coloured.
                                 if (((TappedEventArgs)e).Parameter is CalendarListModel)
                                 {
-                                    CalendarListModel stackLayout = ((TappedEventArgs)e).Parameter as CalendarListModel;
-                                    DisplayAlert(Convert.ToDateTime(stackLayout.Date).Day
-                                         + "-" + Convert.ToDateTime(stackLayout.Date).Month
-                                         + "-" + Convert.ToDateTime(stackLayout.Date).Year, stackLayout.Comments, "Ok");
+                                    CalendarListModel holiday = ((TappedEventArgs)e).Parameter as CalendarListModel;
+                                    DisplayAlert(Convert.ToDateTime(holiday.Date).Day
+                                         + "-" + Convert.ToDateTime(holiday.Date).Month
+                                         + "-" + Convert.ToDateTime(holiday.Date).Year, holiday.Comments, "Ok");
                                 }
                                 else if (((TappedEventArgs)e).Parameter is AttendanceModel)
                                 {
-                                    AttendanceModel stackLayout = ((TappedEventArgs)e).Parameter as AttendanceModel;
+                                    AttendanceModel attendance = ((TappedEventArgs)e).Parameter as AttendanceModel;
 
                                     // Only absent records raise an alert. An empty comment shows
                                     // "No remarks" instead, and taps on present days show nothing.
-                                    if ((stackLayout.Code.ToLowerInvariant().Equals("absent") || stackLayout.Code.ToLowerInvariant().Equals("a")) && string.IsNullOrEmpty(stackLayout.Comments))
+                                    if ((attendance.Code.ToLowerInvariant().Equals("absent") || attendance.Code.ToLowerInvariant().Equals("a")) && string.IsNullOrEmpty(attendance.Comments))
                                     {
-                                        DisplayAlert(Convert.ToDateTime(stackLayout.Date).Day
-                                       + "-" + Convert.ToDateTime(stackLayout.Date).Month
-                                       + "-" + Convert.ToDateTime(stackLayout.Date).Year, "No remarks", "Ok");
+                                        DisplayAlert(Convert.ToDateTime(attendance.Date).Day
+                                       + "-" + Convert.ToDateTime(attendance.Date).Month
+                                       + "-" + Convert.ToDateTime(attendance.Date).Year, "No remarks", "Ok");
                                     }
-                                    else if (stackLayout.Code.ToLowerInvariant().Equals("absent") || stackLayout.Code.ToLowerInvariant().Equals("a"))
+                                    else if (attendance.Code.ToLowerInvariant().Equals("absent") || attendance.Code.ToLowerInvariant().Equals("a"))
                                     {
-                                        DisplayAlert(Convert.ToDateTime(stackLayout.Date).Day
-                                      + "-" + Convert.ToDateTime(stackLayout.Date).Month
-                                      + "-" + Convert.ToDateTime(stackLayout.Date).Year, stackLayout.Comments, "Ok");
+                                        DisplayAlert(Convert.ToDateTime(attendance.Date).Day
+                                      + "-" + Convert.ToDateTime(attendance.Date).Month
+                                      + "-" + Convert.ToDateTime(attendance.Date).Year, attendance.Comments, "Ok");
                                     }
                                 }
                             }
@@ -242,7 +242,7 @@ namespace Veldevik.Parent
 
                         frame.GestureRecognizers.Add(tapGestureRecognizer);
 
-                        Label DateLable = new Label
+                        Label dateLabel = new Label
                         {
                             Text = calendar[i],
                             TextColor = Color.Black,
@@ -254,7 +254,7 @@ namespace Veldevik.Parent
                         // Blank leading cells have no calendar entry.
                         if (calendar[i] == "")
                         {
-                            holidayIterator = -1;
+                            holidayIndex = -1;
                         }
                         else
                         {
@@ -262,9 +262,9 @@ namespace Veldevik.Parent
                             // them back into 7 to match the record's day. model is null when no
                             // record exists for that day.
                             model = orderedAttendancelist.Find(attendance => (Convert.ToInt16(attendance.Date?.Day) == Convert.ToInt16(calendar[i])));
-                            // holidayIterator is the index of this day's calendar entry, or -1
+                            // holidayIndex is the index of this day's calendar entry, or -1
                             // when the calendar has no entry for the day.
-                            holidayIterator = orderedholidaylist.FindIndex(holiday => holiday.Date?.Day == Convert.ToInt16(calendar[i]));
+                            holidayIndex = orderedholidaylist.FindIndex(holiday => holiday.Date?.Day == Convert.ToInt16(calendar[i]));
                             // firstDay advances once for each numbered cell, so while cell N is
                             // drawn it already holds day N+1 of the month.
                             firstDay = firstDay.AddDays(1);
@@ -272,48 +272,48 @@ namespace Veldevik.Parent
 
                         // Cells are coloured only when the calendar has an entry for this day. A
                         // day with only an attendance record is not coloured.
-                        if (holidayIterator != -1 && holidayIterator < orderedholidaylist.Count)
+                        if (holidayIndex != -1 && holidayIndex < orderedholidaylist.Count)
                         {
-                            if ((orderedholidaylist[holidayIterator].Date?.Day == Convert.ToInt16(calendar[i])))
+                            if ((orderedholidaylist[holidayIndex].Date?.Day == Convert.ToInt16(calendar[i])))
                             {
                                 // Indices that are multiples of 7 are the Sunday column. They get
                                 // the grey weekend background instead of a status colour.
                                 if (i == 0 || i == 7 || i == 14 || i == 21 || i == 28 || i == 35)
                                 {
-                                    DateLable.BackgroundColor = Color.LightGray;
+                                    dateLabel.BackgroundColor = Color.LightGray;
                                 }
                                 else
                                 {
                                     // Holiday takes priority over attendance, then absent, then
                                     // present. Codes are compared case-insensitively in both long
                                     // and single-letter forms.
-                                    if (holidayIterator != -1 && holidayIterator < orderedholidaylist.Count && orderedholidaylist[holidayIterator].IsHoliday)
+                                    if (holidayIndex != -1 && holidayIndex < orderedholidaylist.Count && orderedholidaylist[holidayIndex].IsHoliday)
                                     {
                                         frame.BackgroundColor = Color.FromHex("#f95887");
                                         frame.CornerRadius = 20;
-                                        DateLable.FontAttributes = FontAttributes.Bold;
+                                        dateLabel.FontAttributes = FontAttributes.Bold;
                                         // CommandParameter comes back as TappedEventArgs.Parameter
                                         // in the handler above.
-                                        tapGestureRecognizer.CommandParameter = orderedholidaylist[holidayIterator];
-                                        DateLable.GestureRecognizers.Add(tapGestureRecognizer);
+                                        tapGestureRecognizer.CommandParameter = orderedholidaylist[holidayIndex];
+                                        dateLabel.GestureRecognizers.Add(tapGestureRecognizer);
                                     }
                                     else if (model != null && model.Code != null && (model.Code.ToLowerInvariant().Equals("absent") || model.Code.ToLowerInvariant().Equals("a")))
                                     {
                                         frame.BackgroundColor = Color.FromHex("#f3540a");
                                         frame.CornerRadius = 20;
-                                        DateLable.FontAttributes = FontAttributes.Bold;
-                                        DateLable.TextColor = Color.White;
+                                        dateLabel.FontAttributes = FontAttributes.Bold;
+                                        dateLabel.TextColor = Color.White;
                                         tapGestureRecognizer.CommandParameter = model;
-                                        DateLable.GestureRecognizers.Add(tapGestureRecognizer);
+                                        dateLabel.GestureRecognizers.Add(tapGestureRecognizer);
                                     }
                                     else if (model != null && model.Code != null && (model.Code.ToLowerInvariant().Equals("present") || model.Code.ToLowerInvariant().Equals("p")))
                                     {
                                         frame.BackgroundColor = Color.FromHex("#219457");
                                         frame.CornerRadius = 20;
-                                        DateLable.FontAttributes = FontAttributes.Bold;
-                                        DateLable.TextColor = Color.White;
+                                        dateLabel.FontAttributes = FontAttributes.Bold;
+                                        dateLabel.TextColor = Color.White;
                                         tapGestureRecognizer.CommandParameter = model;
-                                        DateLable.GestureRecognizers.Add(tapGestureRecognizer);
+                                        dateLabel.GestureRecognizers.Add(tapGestureRecognizer);
                                     }
                                     else if (calendar[i] != "" && firstDay.Date <= DateTime.Today.Date)
                                     {
@@ -324,18 +324,18 @@ namespace Veldevik.Parent
                             }
                             else
                             {
-                                holidayIterator = -1;
+                                holidayIndex = -1;
                             }
                         }
                         else
                         {
-                            holidayIterator = -1;
+                            holidayIndex = -1;
                         }
 
                         // The Sunday cell is greyed whether or not it has a holiday match.
                         if (i == 0 || i == 7 || i == 14 || i == 21 || i == 28 || i == 35)
                         {
-                            DateLable.BackgroundColor = Color.LightGray;
+                            dateLabel.BackgroundColor = Color.LightGray;
                         }
 
                         columnindex++;
@@ -349,7 +349,7 @@ namespace Veldevik.Parent
                             columnindex = 0;
                         }
 
-                        frame.Content = DateLable;
+                        frame.Content = dateLabel;
                         Calendar.Children.Add(frame, columnindex, rowindex);
                     }
                 }
@@ -366,17 +366,15 @@ namespace Veldevik.Parent
         {
             try
             {
-                int rows = Calendar.RowDefinitions.Count;
-                int columns = Calendar.ColumnDefinitions.Count;
                 // Children are copied before removal so that removing from the grid does not
                 // change the list being looped over.
-                List<View> view = Calendar.Children.ToList();
+                List<View> views = Calendar.Children.ToList();
 
                 // The first seven children are the Sun–Sat header labels declared in XAML.
                 // Starting at 7 keeps them.
-                for (int i = 7; i < view.Count; i++)
+                for (int i = 7; i < views.Count; i++)
                 {
-                    Calendar.Children.Remove(view[i]);
+                    Calendar.Children.Remove(views[i]);
                 }
             }
             catch (Exception ex)
@@ -385,13 +383,13 @@ namespace Veldevik.Parent
         }
 
         //Sets empty gaps as per the first day of month in list
-        private void SetEmptyDay(string index)
+        private void SetEmptyDay(string dayName)
         {
             try
             {
-                // index is a DayOfWeek name, compared in lower case. Sunday adds no blanks because
+                // dayName is a DayOfWeek name, compared in lower case. Sunday adds no blanks because
                 // the grid starts on Sunday.
-                switch (index.ToLower())
+                switch (dayName.ToLower())
                 {
                     case "monday":
                         calendar.Add("");
@@ -463,12 +461,9 @@ namespace Veldevik.Parent
         {
             try
             {
-                var item = sender as ToolbarItem;
                 // The toolbar's CommandParameter string selects the page to open. Unmatched values
                 // show an error alert.
-                var param = item.CommandParameter as string;
-
-                switch (param)
+                switch ((sender as ToolbarItem).CommandParameter as string)
                 {
                     case "Profile":
                         Navigation.PushAsync(new ProfilePage());

@@ -77,57 +77,57 @@ namespace Veldevik.Parent
         {
             try
             {
-                string commandparameter = (sender as ToolbarItem).CommandParameter as string;
-                if (commandparameter == "Profile")
+                string commandParameter = (sender as ToolbarItem).CommandParameter as string;
+                if (commandParameter == "Profile")
                 {
                     Navigation.PushAsync(new ProfilePage());
                 }
-                else if (commandparameter == "Calendar")
+                else if (commandParameter == "Calendar")
                 {
                     // This pushes a new copy of this page, which fetches the calendar again.
                     Navigation.PushAsync(new Calendar());
                 }
-                else if (commandparameter == "Attendance")
+                else if (commandParameter == "Attendance")
                 {
                     Navigation.PushAsync(new Attendance());
                 }
-                else if (commandparameter == "Achievement")
+                else if (commandParameter == "Achievement")
                 {
                     Navigation.PushAsync(new Achievements());
                 }
-                else if (commandparameter == "Address")
+                else if (commandParameter == "Address")
                 {
                     Navigation.PushAsync(new Address());
                 }
-                else if (commandparameter == "Fee")
+                else if (commandParameter == "Fee")
                 {
                     Navigation.PushAsync(new Fee());
                 }
-                else if (commandparameter == "Exam")
+                else if (commandParameter == "Exam")
                 {
                     Navigation.PushAsync(new Exam());
                 }
-                else if (commandparameter == "Diary")
+                else if (commandParameter == "Diary")
                 {
                     Navigation.PushAsync(new Diary());
                 }
-                else if (commandparameter == "Report Card")
+                else if (commandParameter == "Report Card")
                 {
                     Navigation.PushAsync(new Grades());
                 }
-                else if (commandparameter == "Grade")
+                else if (commandParameter == "Grade")
                 {
                     Navigation.PushAsync(new Grade());
                 }
-                else if (commandparameter == "Health")
+                else if (commandParameter == "Health")
                 {
                     Navigation.PushAsync(new Health());
                 }
-                else if (commandparameter == "Homework")
+                else if (commandParameter == "Homework")
                 {
                     Navigation.PushAsync(new Homework());
                 }
-                else if (commandparameter == "Pocket Money")
+                else if (commandParameter == "Pocket Money")
                 {
                     Navigation.PushAsync(new PocketMoney());
                 }
@@ -149,9 +149,9 @@ namespace Veldevik.Parent
                 var data = e.SelectedItem as CalendarListModel;
                 // A null Date gives "--" as the alert title, since null parts concatenate as empty
                 // strings.
-                var t1 = data.Date?.Day + "-" + data.Date?.Month + "-" + data.Date?.Year;
+                var title = data.Date?.Day + "-" + data.Date?.Month + "-" + data.Date?.Year;
                 (sender as ListView).SelectedItem = null;
-                DisplayAlert(t1, data.Comments, "Ok");
+                DisplayAlert(title, data.Comments, "Ok");
             }
             catch (Exception)
             { }

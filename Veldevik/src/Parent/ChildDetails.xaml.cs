@@ -43,9 +43,9 @@ namespace Veldevik.Parent
                 // A child without a picture gets the bundled student.png placeholder.
                 if (SelectedChildData.SelectedChild.Picture != null)
                 {
-                    var strem = new MemoryStream(SelectedChildData.SelectedChild.Picture);
+                    var stream = new MemoryStream(SelectedChildData.SelectedChild.Picture);
                     // The factory returns a fresh copy of this stream on every call.
-                    ChildImage.Source = ImageSource.FromStream(() => { return new MemoryStream(strem.ToArray()); });
+                    ChildImage.Source = ImageSource.FromStream(() => { return new MemoryStream(stream.ToArray()); });
                 }
 
                 else
@@ -62,10 +62,10 @@ namespace Veldevik.Parent
         {
             // The tile's MenuText must exactly match one of these case labels, including case and
             // spaces, or the default alert is shown.
-            var id = (sender as App.ImageButton).MenuText;
+            var menuText = (sender as App.ImageButton).MenuText;
             try
             {
-                switch (id)
+                switch (menuText)
                 {
                     case "Profile":
                         Navigation.PushAsync(new ProfilePage());

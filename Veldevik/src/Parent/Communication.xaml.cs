@@ -21,10 +21,10 @@ namespace Veldevik.Parent
 
         protected override void OnAppearing()
         {
-            GetAchievements();
+            GetComplaints();
         }
 
-        private async void GetAchievements()
+        private async void GetComplaints()
         {
             try
             {
@@ -72,18 +72,18 @@ namespace Veldevik.Parent
         {
             try
             {
-                var Picker = (Picker)sender;
-                string Value = Picker.SelectedItem as string;
-                if (Value == "Open")
+                var picker = (Picker)sender;
+                string value = picker.SelectedItem as string;
+                if (value == "Open")
                 {
                     // An empty Status counts as Open, matching the XAML trigger that shows an
                     // empty status as "Open" in red.
-                    CommunicationList.ItemsSource = communication.FindAll(data => data.Status == Value || data.Status == "");
+                    CommunicationList.ItemsSource = communication.FindAll(data => data.Status == value || data.Status == "");
                 }
-                else if(Value=="Resolved")
+                else if(value=="Resolved")
                 {
-                    CommunicationList.ItemsSource = communication.FindAll(data => data.Status == Value);
-                }else if(Value=="All" && communication.Count!=0)
+                    CommunicationList.ItemsSource = communication.FindAll(data => data.Status == value);
+                }else if(value=="All" && communication.Count!=0)
                 {
                     CommunicationList.ItemsSource = communication;
                 }

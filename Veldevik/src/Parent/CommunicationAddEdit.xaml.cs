@@ -13,7 +13,7 @@ namespace Veldevik.Parent
     {
         string mode = "";
         CommunicationModel comm = new CommunicationModel();
-        List<ComplaintsOn> communicationList = new List<ComplaintsOn>();
+        List<ComplaintsOn> complaintsOnList = new List<ComplaintsOn>();
         /// <summary>
         /// Opens an existing complaint for editing, and saving sends an update.
         /// </summary>
@@ -52,21 +52,21 @@ namespace Veldevik.Parent
                     comm.DetailID = communication.ComplaintOnID;
                     // With no entry matching the ID, the picker shows no subject and the rest of
                     // the form is still bound.
-                    ComplaintsOn ch = communicationList.FirstOrDefault(data => data.DetailID == communication.ComplaintOnID);
+                    ComplaintsOn complaintOn = complaintsOnList.FirstOrDefault(data => data.DetailID == communication.ComplaintOnID);
                     // Assigning SelectedItem raises SelectedIndexChanged, which copies the entry's
                     // DetailID into comm.ComplaintOnID.
-                    ExamListPicker.SelectedItem = ch;
+                    ComplaintOnPicker.SelectedItem = complaintOn;
                     // The comparison ignores case. A resolved complaint keeps its description and
                     // subject read-only. A null Status throws here and skips the binding.
                     if (communication.Status.ToLowerInvariant() == "resolved")
                     {
                         Description.IsEnabled = false;
-                        ExamListPicker.IsEnabled = false;
+                        ComplaintOnPicker.IsEnabled = false;
                     }
                     else
                     {
                         Description.IsEnabled = true;
-                        ExamListPicker.IsEnabled = true;
+                        ComplaintOnPicker.IsEnabled = true;
                     }
                 }
                 else
@@ -105,7 +105,7 @@ namespace Veldevik.Parent
             {
             }
         }
-        private async void GetComplaintsOn(CommunicationModel communicationmodel)
+        private async void GetComplaintsOn(CommunicationModel communication)
         {
             try
             {
@@ -114,12 +114,11 @@ namespace Veldevik.Parent
                 // serialized as the lookup request's criteria.
                 SelectedChildData.SessionDetails.IsYearDependant = false;
                 SelectedChildData.SessionDetails.LookupCriteria = "Complaint On";
-                List<ComplaintsOn> cmp = await httpFactory.GetDataAsync<List<Models.ComplaintsOn>>("PortalLookUpDetailList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
-                communicationList = cmp;
-                ExamListPicker.ItemsSource = communicationList;
-                // This must run after communicationList is filled, because SetCommunication looks
+                complaintsOnList = await httpFactory.GetDataAsync<List<ComplaintsOn>>("PortalLookUpDetailList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
+                ComplaintOnPicker.ItemsSource = complaintsOnList;
+                // This must run after complaintsOnList is filled, because SetCommunication looks
                 // the complaint's subject up in that list.
-                SetCommunication(communicationmodel);
+                SetCommunication(communication);
             }
             catch (System.Exception ex)
             {
@@ -152,7 +151,7 @@ namespace Veldevik.Parent
                 {
                      
                     HttpFactory httpFactory = new HttpFactory();
-                    var data = await httpFactory.GetDataAsync<CommunicationModel>("PortalComplaint", "", "update", JsonConvert.SerializeObject(comm));
+                    await httpFactory.GetDataAsync<CommunicationModel>("PortalComplaint", "", "update", JsonConvert.SerializeObject(comm));
                     await DisplayAlert("Comunication", "Communication updated successfully", "Ok");
                     await Navigation.PopAsync();
                 }
@@ -162,7 +161,7 @@ namespace Veldevik.Parent
                     // A new complaint is always stored with the status "Open".
                     comm.Status = "Open";
                     HttpFactory httpFactory = new HttpFactory();
-                    var data = await httpFactory.GetDataAsync<CommunicationModel>("PortalComplaint", "", "insert", JsonConvert.SerializeObject(comm));
+                    await httpFactory.GetDataAsync<CommunicationModel>("PortalComplaint", "", "insert", JsonConvert.SerializeObject(comm));
                     await DisplayAlert("Comunication", "Communication added successfully", "Ok");
                     await Navigation.PopAsync();
                 }
@@ -185,14 +184,14 @@ namespace Veldevik.Parent
             }
         }
 
-        private void ExamListPicker_SelectedIndexChanged(object sender, EventArgs e)
+        private void ComplaintOnPicker_SelectedIndexChanged(object sender, EventArgs e)
         {
             try
             {
                 // The "as" cast gives null for an item that is not a ComplaintsOn. The DetailID
                 // read then throws and is swallowed, leaving ComplaintOnID unchanged.
-                var first = ((Picker)sender).SelectedItem as ComplaintsOn;
-                comm.ComplaintOnID = first.DetailID;
+                var complaintOn = ((Picker)sender).SelectedItem as ComplaintsOn;
+                comm.ComplaintOnID = complaintOn.DetailID;
             }
             catch (Exception ex)
             {

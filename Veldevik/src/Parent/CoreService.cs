@@ -8,16 +8,16 @@ namespace Veldevik.Parent
 {
     class CoreService
     {
-        public async Task<List<PortalParentCommunication>> GetPortalParentChartList(ParentCommunicationCriteria criteria)
+        public async Task<List<PortalParentCommunication>> GetPortalParentChatList(ParentCommunicationCriteria criteria)
         {
             // Request or deserialization failures reach the caller unchanged; the catch only
             // rethrows.
             try
             {
-                var HttpFactory = new HttpFactory();
+                var httpFactory = new HttpFactory();
                 // The first name sent is "PortalParentCommunicationList" and the second
                 // "PortalParentCommunication", so renaming the model class changes both.
-                return await HttpFactory.GetDataAsync<List<PortalParentCommunication>>(nameof(PortalParentCommunication) + "List", nameof(PortalParentCommunication), "fetch", JsonConvert.SerializeObject(criteria));
+                return await httpFactory.GetDataAsync<List<PortalParentCommunication>>(nameof(PortalParentCommunication) + "List", nameof(PortalParentCommunication), "fetch", JsonConvert.SerializeObject(criteria));
             }
             catch (Exception)
             {
@@ -28,9 +28,9 @@ namespace Veldevik.Parent
         {
             try
             {
-                var HttpFactory = new HttpFactory();
+                var httpFactory = new HttpFactory();
                 // The criteria are sent as JSON text.
-                return await HttpFactory.GetDataAsync<List<TeacherInformation>>("TeacherInformationList", nameof(ParentCommunicationCriteria), "fetch", JsonConvert.SerializeObject(criteria));
+                return await httpFactory.GetDataAsync<List<TeacherInformation>>("TeacherInformationList", nameof(ParentCommunicationCriteria), "fetch", JsonConvert.SerializeObject(criteria));
             }
             catch (Exception)
             {

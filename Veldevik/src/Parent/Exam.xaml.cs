@@ -36,9 +36,7 @@ namespace Veldevik.Parent
                 // before the call for the server to return that child's exams.
                 SelectedChildData.SessionDetails.ActiveStudentId = SelectedChildData.SelectedChild.StudentID;
 
-                List<ExamModel> items = await httpFactory.GetDataAsync<List<ExamModel>>("PortalExamList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
-
-                examdata = items;
+                examdata = await httpFactory.GetDataAsync<List<ExamModel>>("PortalExamList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
 
                 foreach (var item in examdata)
                 {
@@ -51,11 +49,8 @@ namespace Veldevik.Parent
                         // leaving the picker empty, and shows the error.
                         var words = item.ExamTime.Split('-');
 
-                        var startTime = words[0].Substring(0, 5);
-                        var endTime = words[1].Substring(0, 5);
-
-                        item.ExamStartTime = startTime;
-                        item.ExamEndTime = endTime;
+                        item.ExamStartTime = words[0].Substring(0, 5);
+                        item.ExamEndTime = words[1].Substring(0, 5);
                     }
 
 

@@ -20,36 +20,36 @@ namespace Veldevik.Parent
         public Fee()
         {
             InitializeComponent();
-            getChildInvoices();
-            // getChildInvoices is not awaited, so this line runs before the invoices arrive and
+            GetChildInvoices();
+            // GetChildInvoices is not awaited, so this line runs before the invoices arrive and
             // the label shows the starting total of 0.
             LblTotalAmount.Text = totalAmount.ToString();
             // The whole pay bar, meaning the amount label and the Pay Fee button, is shown only
             // when the session allows mobile payment.
             Btn_PayFee.IsVisible = SelectedChildData.SessionDetails.IswithMobilePaymentGateway;
         }
-        async void getChildInvoices()
+        async void GetChildInvoices()
         {
             try
             {
                 unpaid = new ObservableCollection<BillingModel>();
                 paid = new ObservableCollection<BillingModel>();
-                var invoices = new HttpFactory();
+                var httpFactory = new HttpFactory();
                 // The active student must be set before the session is serialized, because the
                 // server reads it to decide whose invoices to return.
                 SelectedChildData.SessionDetails.ActiveStudentId = SelectedChildData.SelectedChild.StudentID;
-                List<BillingModel> InvoiceData = await invoices.GetDataAsync<List<BillingModel>>("PortalInvoiceList",
+                List<BillingModel> invoiceData = await httpFactory.GetDataAsync<List<BillingModel>>("PortalInvoiceList",
                                                                                                         "LoginSessionDetails",
                                                                                                    "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
 
-                List<BillingModel> PreviousYearInvoiceData = await invoices.GetDataAsync<List<BillingModel>>("PreviousYearReceiptDetailList",
+                List<BillingModel> previousYearInvoiceData = await httpFactory.GetDataAsync<List<BillingModel>>("PreviousYearReceiptDetailList",
                                                                                                          "LoginSessionDetails",
                                                                                                     "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
 
                 // Previous-year receipts have no "empty" label, so an empty result simply shows an
                 // empty list.
-                OldInvoicesList.ItemsSource = PreviousYearInvoiceData;
-                foreach (var invoice in InvoiceData)
+                OldInvoicesList.ItemsSource = previousYearInvoiceData;
+                foreach (var invoice in invoiceData)
                 {
                     // The template binds the Pay button colour to this value. BTN_Pay_Clicked
                     // reads White as "not selected", so every invoice starts out unselected.
@@ -154,11 +154,10 @@ namespace Veldevik.Parent
 
             try
             {
-                var item = sender as ToolbarItem;
-                var FLDCommand = item.CommandParameter as string;
+                var command = (sender as ToolbarItem).CommandParameter as string;
                 // Command names must match these strings exactly, including case and spaces.
                 // Anything else shows an error alert.
-                switch (FLDCommand)
+                switch (command)
                 {
 
                     case "Profile": Navigation.PushAsync(new ProfilePage());
@@ -225,29 +224,28 @@ namespace Veldevik.Parent
             try
             {
                 var btn = sender as Button;
-                var child = btn.CommandParameter as BillingModel;
+                var invoice = btn.CommandParameter as BillingModel;
                 // The button colour is the only record of whether this invoice is selected. Any
                 // other colour is treated as selected and will be removed on click.
                 if (btn.BackgroundColor == Color.White)
                 {
                     // Each invoice ID is kept at most once, so the server never receives the same
                     // invoice twice.
-                    if (groupInvoice.FindAll(data => data == child.InvoiceID).Count == 0)
+                    if (groupInvoice.FindAll(data => data == invoice.InvoiceID).Count == 0)
                     {
-                        groupInvoice.Add(child.InvoiceID);
+                        groupInvoice.Add(invoice.InvoiceID);
                     }
                     // The running total is the sum of the selected balances, held as a double and
                     // rounded to cents so no binary residue reaches the label or the gateway. For
                     // example, selecting balances 250.5 and 100 gives 350.5, and deselecting the
                     // 100 brings it back to 250.5.
-                    totalAmount = Math.Round(totalAmount + Convert.ToDouble(child.Balance), 2);
+                    totalAmount = Math.Round(totalAmount + Convert.ToDouble(invoice.Balance), 2);
                     btn.BackgroundColor = Color.Green;
                 }
                 else
                 {
-                    groupInvoice.Find(data => data == child.InvoiceID);
-                    groupInvoice.Remove(child.InvoiceID);
-                    totalAmount = Math.Round(totalAmount - Convert.ToDouble(child.Balance), 2);
+                    groupInvoice.Remove(invoice.InvoiceID);
+                    totalAmount = Math.Round(totalAmount - Convert.ToDouble(invoice.Balance), 2);
                     btn.BackgroundColor = Color.White;
                 }
                 LblTotalAmount.Text = totalAmount.ToString();
@@ -259,7 +257,7 @@ namespace Veldevik.Parent
         }
         private async void Btn_PayFee_Clicked(object sender, EventArgs e)
         {
-            var ObjHttpFactory = new HttpFactory();
+            var httpFactory = new HttpFactory();
             // The session object doubles as the payment request, so every field the server needs
             // is copied into it before serialization.
             SelectedChildData.SessionDetails.PaymentAmount = totalAmount.ToString();
@@ -276,22 +274,21 @@ namespace Veldevik.Parent
             SelectedChildData.SessionDetails.InvoiceDetailList = groupInvoice;
             try
             {
-                var objPaymentDetails = await ObjHttpFactory.GetDataAsync<PortalPaymentGateway>("PortalPaymentGateway",
+                var paymentDetails = await httpFactory.GetDataAsync<PortalPaymentGateway>("PortalPaymentGateway",
                                                                                                        "LoginSessionDetails",
                                                                                                   "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
                 // If the provider name is not one of these, the switch does nothing and the user
                 // gets no message.
-                switch (objPaymentDetails.PaymentGatewayProvider)
+                switch (paymentDetails.PaymentGatewayProvider)
                 {
-                    case "BillDesk": BillDeskPaymentGateway(objPaymentDetails); break;
-                    case "AtomTech-WithSignature": AtomPaymentGateWay(objPaymentDetails); break;
-                    case "ICICI-BANK": ICICIPaymentGateWay(objPaymentDetails); break;
-                    case "Atom_MultiProduct": AtomMultiProductPaymentGateWay(objPaymentDetails); break;
+                    case "BillDesk": BillDeskPaymentGateway(paymentDetails); break;
+                    case "AtomTech-WithSignature": AtomPaymentGateWay(paymentDetails); break;
+                    case "ICICI-BANK": ICICIPaymentGateWay(paymentDetails); break;
+                    case "Atom_MultiProduct": AtomMultiProductPaymentGateWay(paymentDetails); break;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var x = ex;
                 await DisplayAlert("Error", "Payment service call failed.", "Ok");
             }
 
@@ -300,26 +297,26 @@ namespace Veldevik.Parent
         {
             try
             {
-                var AtomConfig = new PaynetzConfig();
-                AtomConfig.Mode = Configuration.PAY_NET_Z_CONFIG_MODE;
-                AtomConfig.ProdMode = PaynetzConfig.PROD_MODE_MULTI;
-                var productlist = new List<ProdModel>();
+                var atomConfig = new PaynetzConfig();
+                atomConfig.Mode = Configuration.PAY_NET_Z_CONFIG_MODE;
+                atomConfig.ProdMode = PaynetzConfig.PROD_MODE_MULTI;
+                var productList = new List<ProdModel>();
                 var product = new ProdModel();
-                if (AtomConfig.Mode == PaynetzConfig.MODE_UAT)
+                if (atomConfig.Mode == PaynetzConfig.MODE_UAT)
                 {
                     // Every pass overwrites the same config values and adds its item of
                     // MultiProductList to the product list as a product of its own.
                     foreach (var item in paymentDetails.MultiProductList)
                     {
-                        AtomConfig.Login = paymentDetails.LoginID;
-                        AtomConfig.Password = paymentDetails.Password;
+                        atomConfig.Login = paymentDetails.LoginID;
+                        atomConfig.Password = paymentDetails.Password;
                         product = new ProdModel();
                         product.Pid = item.Name;
                         product.Amount = item.Amount.ToString();
                         product.Name = item.Name;
-                        productlist.Add(product);
-                        AtomConfig.ReqHashKey = paymentDetails.EncryptedString;
-                        AtomConfig.ResHashKey = paymentDetails.CSKKey;
+                        productList.Add(product);
+                        atomConfig.ReqHashKey = paymentDetails.EncryptedString;
+                        atomConfig.ResHashKey = paymentDetails.CSKKey;
 
                     }
                 }
@@ -327,21 +324,21 @@ namespace Veldevik.Parent
                 {
                     foreach (var item in paymentDetails.MultiProductList)
                     {
-                        AtomConfig.Login = paymentDetails.LoginID;
-                        AtomConfig.Password = paymentDetails.Password;
+                        atomConfig.Login = paymentDetails.LoginID;
+                        atomConfig.Password = paymentDetails.Password;
                         product = new ProdModel();
                         product.Pid = item.Name;
                         product.Amount = item.Amount.ToString();
                         product.Name = item.Name;
-                        productlist.Add(product);
-                        AtomConfig.ReqHashKey = paymentDetails.EncryptedString;
-                        AtomConfig.ResHashKey = paymentDetails.CSKKey;
+                        productList.Add(product);
+                        atomConfig.ReqHashKey = paymentDetails.EncryptedString;
+                        atomConfig.ResHashKey = paymentDetails.CSKKey;
 
                     }
                 }
 
-                var atom = new Paynetz.model.Paynetz(AtomConfig);
-                atom.products = productlist;
+                var atom = new Paynetz.model.Paynetz(atomConfig);
+                atom.products = productList;
                 atom.CustAcc = paymentDetails.CustomerAccountNumber;
                 // The amount charged is the page's selected total, not the sum of the product
                 // amounts.
@@ -359,12 +356,12 @@ namespace Veldevik.Parent
                 atom.UDF4 = paymentDetails.GradeLevel.Equals("") && paymentDetails.Section.Equals("") ? "GradeLevel-Section" : paymentDetails.GradeLevel + " - " + paymentDetails.Section;
                 atom.UDF9 = paymentDetails.TransactionID.ToString().Equals("") ? "StudentNumber-Name" : paymentDetails.TransactionID.ToString();
                 var url = atom.processPayment();
-                var atompaymentModel = new PaymentGateway.ATOM(url, AtomConfig, atom);
+                var atomPage = new PaymentGateway.ATOM(url, atomConfig, atom);
                 // The result is read when the gateway page closes. A "NODATA" or null status means
                 // nothing was returned, so the page is popped and no payment is recorded.
-                atompaymentModel.Disappearing += (sender2, e2) =>
+                atomPage.Disappearing += (sender2, e2) =>
                 {
-                    var answer = atompaymentModel.getResult();
+                    var answer = atomPage.getResult();
                     if (answer.Status == "NODATA" || answer.Status == null)
                     {
                         Navigation.PopAsync();
@@ -374,7 +371,7 @@ namespace Veldevik.Parent
                         InsertPayment(answer);
                     }
                 };
-                await Navigation.PushModalAsync(atompaymentModel);
+                await Navigation.PushModalAsync(atomPage);
             }
             catch (Exception ex)
             {
@@ -385,36 +382,36 @@ namespace Veldevik.Parent
         {
             try
             {
-                var AtomConfig = new PaynetzConfig();
-                AtomConfig.Mode = Configuration.PAY_NET_Z_CONFIG_MODE;
-                var productlist = new List<ProdModel>();
+                var atomConfig = new PaynetzConfig();
+                atomConfig.Mode = Configuration.PAY_NET_Z_CONFIG_MODE;
+                var productList = new List<ProdModel>();
                 var product = new ProdModel();
                 // Both branches assign the same values, so the mode does not change what is set
                 // here.
-                if (AtomConfig.Mode == PaynetzConfig.MODE_UAT)
+                if (atomConfig.Mode == PaynetzConfig.MODE_UAT)
                 {
-                    AtomConfig.Login = paymentDetails.LoginID;
-                    AtomConfig.Password = paymentDetails.Password;
+                    atomConfig.Login = paymentDetails.LoginID;
+                    atomConfig.Password = paymentDetails.Password;
                     product.Pid = paymentDetails.ProductID;
                     product.Amount = totalAmount.ToString();
                     product.Name = paymentDetails.ProductID;
-                    AtomConfig.ReqHashKey = paymentDetails.EncryptedString;
-                    AtomConfig.ResHashKey = paymentDetails.CSKKey;
+                    atomConfig.ReqHashKey = paymentDetails.EncryptedString;
+                    atomConfig.ResHashKey = paymentDetails.CSKKey;
                 }
                 else
                 {
-                    AtomConfig.Login = paymentDetails.LoginID;
-                    AtomConfig.Password = paymentDetails.Password;
+                    atomConfig.Login = paymentDetails.LoginID;
+                    atomConfig.Password = paymentDetails.Password;
                     product.Pid = paymentDetails.ProductID;
                     product.Amount = totalAmount.ToString();
                     product.Name = paymentDetails.ProductID;
-                    AtomConfig.ReqHashKey = paymentDetails.EncryptedString;
-                    AtomConfig.ResHashKey = paymentDetails.CSKKey;
+                    atomConfig.ReqHashKey = paymentDetails.EncryptedString;
+                    atomConfig.ResHashKey = paymentDetails.CSKKey;
                 }
 
-                productlist.Add(product);
-                var atom = new Paynetz.model.Paynetz(AtomConfig);
-                atom.products = productlist;
+                productList.Add(product);
+                var atom = new Paynetz.model.Paynetz(atomConfig);
+                atom.products = productList;
                 atom.CustAcc = paymentDetails.CustomerAccountNumber;
                 atom.Amount = totalAmount.ToString();
                 atom.TransactionId = SelectedChildData.SessionDetails.DbName.Equals("") ? "Test Name" : SelectedChildData.SessionDetails.DbName;
@@ -426,10 +423,10 @@ namespace Veldevik.Parent
                 atom.UDF4 = paymentDetails.GradeLevel.Equals("") && paymentDetails.Section.Equals("") ? "GradeLevel-Section" : paymentDetails.GradeLevel + " - " + paymentDetails.Section;
                 atom.UDF9 = paymentDetails.TransactionID.ToString().Equals("") ? "StudentNumber-Name" : paymentDetails.TransactionID.ToString();
                 var url = atom.processPayment();
-                var atompaymentModel = new PaymentGateway.ATOM(url, AtomConfig, atom);
-                atompaymentModel.Disappearing += (sender2, e2) =>
+                var atomPage = new PaymentGateway.ATOM(url, atomConfig, atom);
+                atomPage.Disappearing += (sender2, e2) =>
                 {
-                    var answer = atompaymentModel.getResult();
+                    var answer = atomPage.getResult();
                     if (answer.Status == "NODATA" || answer.Status == null)
                     {
                         Navigation.PopAsync();
@@ -439,7 +436,7 @@ namespace Veldevik.Parent
                         InsertPayment(answer);
                     }
                 };
-                await Navigation.PushModalAsync(atompaymentModel);
+                await Navigation.PushModalAsync(atomPage);
             }
             catch (Exception ex)
             {
@@ -473,7 +470,7 @@ namespace Veldevik.Parent
                 var httpFactory = new HttpFactory();
                 // The same endpoint is used with the "update" action to record the gateway's
                 // transaction details against the selected invoices.
-                var objPaymentDetails = await httpFactory.GetDataAsync<object>("PortalPaymentGateway",
+                await httpFactory.GetDataAsync<object>("PortalPaymentGateway",
                                                                                     "LoginSessionDetails",
                                                                                "update", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
                 UnPaidInvoicesList.IsVisible = true;

@@ -63,7 +63,6 @@ namespace Veldevik.Parent
                 RemainingTimeLayout.IsVisible = false;
                 forgotPasswordModel.Logintype = ELoginType.OTP;
                 var client = new HttpFactory();
-                details = new LoginSessionDetails();
                 details = await client.GetDataAsync<LoginSessionDetails>("LoginSessionDetails", "LoginInfo", "FetchWithStringType", JsonConvert.SerializeObject(forgotPasswordModel));
 
                 if (details != null)
@@ -177,8 +176,8 @@ namespace Veldevik.Parent
         {
             try
             {
-                var Otp = (sender as Picker).SelectedItem as OTPOption;
-                forgotPasswordModel.OtpType = Otp.Option;
+                var otpOption = (sender as Picker).SelectedItem as OTPOption;
+                forgotPasswordModel.OtpType = otpOption.Option;
             }
             catch(Exception ex)
             {

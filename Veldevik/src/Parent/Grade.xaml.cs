@@ -20,8 +20,8 @@ namespace Veldevik.Parent
         /// An empty string here means loading has not finished yet, and the picker handlers rely on
         /// that.
         /// </summary>
-        string currentTermlist = "";
-        string currentMarkingList = "";
+        string currentTerm = "";
+        string currentMarking = "";
         public Grade()
         {
             InitializeComponent();
@@ -38,8 +38,7 @@ namespace Veldevik.Parent
                 // ActiveStudentId must be set before SessionDetails is serialized, because the
                 // request body is built from it.
                 SelectedChildData.SessionDetails.ActiveStudentId = SelectedChildData.SelectedChild.StudentID;
-                var result = await client.GetDataAsync<List<StudentGradeReportModel>>("PortalStudentGradeReportList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
-                termBasedGrades = result;
+                termBasedGrades = await client.GetDataAsync<List<StudentGradeReportModel>>("PortalStudentGradeReportList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
                 // An empty list leaves all pickers empty and both tabs blank. A null result throws
                 // here and the catch shows the error.
                 if (termBasedGrades.Count != 0)
@@ -47,11 +46,11 @@ namespace Veldevik.Parent
                     var termList = termBasedGrades.Select(data => data.TermName).Distinct().ToArray();
                     pickerTerm.ItemsSource = termList;
                     pickerTerm.SelectedItem = termList[0];
-                    currentTermlist = termList[0];
+                    currentTerm = termList[0];
                     var markingList = termBasedGrades.Select(data => data.MarkingPeriodName).Distinct().ToArray();
                     pickerMarking.ItemsSource = markingList;
                     pickerMarking.SelectedItem = markingList[0];
-                    currentMarkingList = markingList[0];
+                    currentMarking = markingList[0];
                     pickerMarkingPeriod.ItemsSource = markingList;
                     pickerMarkingPeriod.SelectedItem = markingList[0];
                     // The initial selection is the first term and first marking period in result
@@ -62,7 +61,7 @@ namespace Veldevik.Parent
                     // SetMarkingBasedGradesContainer narrows them to the marking period itself.
                     var activestudentMarkingGrades = termBasedGrades.FindAll(student => student.StudentID == SelectedChildData.SelectedChild.StudentID);
                     SetTermBasedGradesContainer(activestudentGrades);
-                    SetMarkingBasedGradesContainer(activestudentMarkingGrades, currentMarkingList);
+                    SetMarkingBasedGradesContainer(activestudentMarkingGrades, currentMarking);
                 }
 
             }
@@ -87,7 +86,7 @@ namespace Veldevik.Parent
                 {
                     activestudentGradegrid.RowDefinitions.Add(new RowDefinition());
                 }
-                var intchildLabel = new Label
+                var courseHeaderLabel = new Label
                 {
                     HorizontalTextAlignment = TextAlignment.Start,
                     VerticalTextAlignment = TextAlignment.Center,
@@ -97,7 +96,7 @@ namespace Veldevik.Parent
                     Text = " Course "
                 };
 
-                var studentHeaderLabe2 = new Label
+                var gradePointHeaderLabel = new Label
                 {
                     HorizontalTextAlignment = TextAlignment.Center,
                     VerticalTextAlignment = TextAlignment.Center,
@@ -118,8 +117,8 @@ namespace Veldevik.Parent
                     Text = "Grade"
                 };
 
-                activestudentGradegrid.Children.Add(intchildLabel, 0, 0);
-                activestudentGradegrid.Children.Add(studentHeaderLabe2, 1, 0);
+                activestudentGradegrid.Children.Add(courseHeaderLabel, 0, 0);
+                activestudentGradegrid.Children.Add(gradePointHeaderLabel, 1, 0);
                 activestudentGradegrid.Children.Add(gradeheaderLabel, 2, 0);
                 int i = 1;
                 foreach (var student in activestudentGrades)
@@ -163,7 +162,7 @@ namespace Veldevik.Parent
             }
         }
 
-        private void SetMarkingBasedGradesContainer(List<StudentGradeReportModel> activestudentGrades, string currentMarkingList)
+        private void SetMarkingBasedGradesContainer(List<StudentGradeReportModel> activestudentGrades, string markingPeriod)
         {
             try
             {
@@ -183,7 +182,7 @@ namespace Veldevik.Parent
                 activestudentGradegrid.Children.Add(gradeheaderLabel, 0, 0);
                 // Only rows for the chosen marking period are used. An unmatched name gives a grid
                 // with just the "Course" header.
-                var activestudentMarkingGrades = activestudentGrades.FindAll(data => data.MarkingPeriodName == currentMarkingList);
+                var activestudentMarkingGrades = activestudentGrades.FindAll(data => data.MarkingPeriodName == markingPeriod);
                 // Term columns and course rows are the distinct values within this marking period
                 // only, in the order they first appear in the result list.
                 var columnheaders = activestudentMarkingGrades.Select(data => data.TermName).Distinct().ToList();
@@ -206,7 +205,6 @@ namespace Veldevik.Parent
                     i++;
                 }
                 var k = 1;
-                i = 1;
                 for (int q = 0; q < columnheaders.Count; q++)
                 {
                     activestudentGradegrid.ColumnDefinitions.Add(new ColumnDefinition());
@@ -222,18 +220,17 @@ namespace Veldevik.Parent
                     // Column 0 holds the course names, so term q goes in column q + 1. That
                     // matches the ColumnDefinition added just above.
                     activestudentGradegrid.Children.Add(columnHeaderLabel, k, 0);
-                    var student = activestudentMarkingGrades.FindAll(data => data.TermName == columnheaders[q]);
-                    foreach (var student1 in student)
+                    var termGrades = activestudentMarkingGrades.FindAll(data => data.TermName == columnheaders[q]);
+                    foreach (var grade in termGrades)
                     {
-                        var curriculumlistIndex = courseheaders.IndexOf(student1.CourseCode);
+                        var curriculumlistIndex = courseheaders.IndexOf(grade.CourseCode);
                         var scoreLabel = new Label
                         {
                             HorizontalTextAlignment = TextAlignment.Center,
                             VerticalTextAlignment = TextAlignment.Center,
                             HeightRequest = 40,
-                            Text = "  " + student1.CourseMarks + "/" + student1.LetterGrade,
+                            Text = "  " + grade.CourseMarks + "/" + grade.LetterGrade,
                         };
-                        i++;
                         // The row comes from the course's position in courseheaders, not from the
                         // loop counter. That keeps each course on one row in every term column,
                         // even when a term lacks some courses. For example, with courses [A, B]
@@ -241,7 +238,6 @@ namespace Veldevik.Parent
                         // blank.
                         activestudentGradegrid.Children.Add(scoreLabel, k, curriculumlistIndex + 1);
                     }
-                    i = 1;
                     k++;
                 }
                 MarkingPeriodGradeContainer.Children.Clear();
@@ -261,11 +257,11 @@ namespace Veldevik.Parent
         {
             try
             {
-                ToolbarItem toolbarLabel = (ToolbarItem)sender;
+                ToolbarItem toolbarItem = (ToolbarItem)sender;
                 // The parameter must equal one of the case labels exactly, including case and
                 // spaces. Anything else, or a non-string parameter, falls to the "Invalid
                 // Operation" alert.
-                var pageparam = toolbarLabel.CommandParameter as string;
+                var pageparam = toolbarItem.CommandParameter as string;
                 switch (pageparam)
                 {
                     case "Profile":
@@ -327,17 +323,17 @@ namespace Veldevik.Parent
             try
             {
                 var picker = sender as Picker;
-                // Setting SelectedItem in GetGrades raises this handler before currentTermlist is
+                // Setting SelectedItem in GetGrades raises this handler before currentTerm is
                 // assigned. While the field is still "", the handler does nothing, so the first
                 // render comes only from GetGrades.
-                if (currentTermlist != "")
+                if (currentTerm != "")
                 {
                     // SelectedItem holds a term name string taken from termList, so ToString
                     // returns the name used in the filter.
-                    currentTermlist = picker.SelectedItem.ToString();
+                    currentTerm = picker.SelectedItem.ToString();
                     // The term tab is always filtered by child, term and marking period together.
                     // A combination with no rows shows only the header row.
-                    var activestudentGrades = termBasedGrades.FindAll(student => student.StudentID == SelectedChildData.SelectedChild.StudentID && student.TermName == currentTermlist && student.MarkingPeriodName == currentMarkingList);
+                    var activestudentGrades = termBasedGrades.FindAll(student => student.StudentID == SelectedChildData.SelectedChild.StudentID && student.TermName == currentTerm && student.MarkingPeriodName == currentMarking);
                     SetTermBasedGradesContainer(activestudentGrades);
                 }
             }
@@ -353,12 +349,12 @@ namespace Veldevik.Parent
             {
                 var picker = sender as Picker;
                 // This guard works the same way. During loading, the change raised when
-                // pickerMarking gets its first item is skipped, because currentMarkingList is only
+                // pickerMarking gets its first item is skipped, because currentMarking is only
                 // set on the line after it.
-                if (currentMarkingList != "")
+                if (currentMarking != "")
                 {
-                    currentMarkingList = picker.SelectedItem.ToString();
-                    var activestudentGrades = termBasedGrades.FindAll(student => student.StudentID == SelectedChildData.SelectedChild.StudentID && student.TermName == currentTermlist && student.MarkingPeriodName == currentMarkingList);
+                    currentMarking = picker.SelectedItem.ToString();
+                    var activestudentGrades = termBasedGrades.FindAll(student => student.StudentID == SelectedChildData.SelectedChild.StudentID && student.TermName == currentTerm && student.MarkingPeriodName == currentMarking);
                     SetTermBasedGradesContainer(activestudentGrades);
                 }
             }
@@ -373,9 +369,9 @@ namespace Veldevik.Parent
             {
                 var picker = sender as Picker;
                 // By the time pickerMarkingPeriod gets its first item in GetGrades,
-                // currentMarkingList is already set. So this handler runs once during loading and
+                // currentMarking is already set. So this handler runs once during loading and
                 // renders the marking tab, and GetGrades then renders it again.
-                if (currentMarkingList != "")
+                if (currentMarking != "")
                 {
                     // The choice is kept to this tab; the term tab goes on filtering by the marking
                     // period its own picker shows.

@@ -32,7 +32,7 @@ namespace Veldevik.Parent
         {
             try
             {
-                HttpFactory httpftry = new HttpFactory();
+                HttpFactory httpFactory = new HttpFactory();
                 // The session's active student is copied from the selected child before any fetch,
                 // so both requests are made for the child currently shown.
                 SelectedChildData.SessionDetails.ActiveStudentId = SelectedChildData.SelectedChild.StudentID;
@@ -43,7 +43,7 @@ namespace Veldevik.Parent
 
                 // Both lists come from the same endpoint and arguments; the two requests differ
                 // only in the serialized SelectedTab.
-                termBasedReportData = await httpftry.GetDataAsync<List<GradesModel>>
+                termBasedReportData = await httpFactory.GetDataAsync<List<GradesModel>>
                     ("PortalReportCardList", "LoginSessionDetails", "fetch",
                     JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
                 
@@ -54,7 +54,7 @@ namespace Veldevik.Parent
                 // twice.
                 SelectedChildData.SessionDetails.SelectedTab = ActiveTab.MarkingPeriodReport;
 
-                markingPeriodReportData = await httpftry.GetDataAsync<List<GradesModel>>
+                markingPeriodReportData = await httpFactory.GetDataAsync<List<GradesModel>>
                     ("PortalReportCardList", "LoginSessionDetails", "fetch",
                     JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
 
@@ -126,10 +126,10 @@ namespace Veldevik.Parent
 
                 // Starts at 0 and is incremented before use, so the first item lands in row 1,
                 // directly under the header in row 0.
-                int index1 = 0;
+                int row = 0;
                 foreach (var course in coursesList)
                 {
-                    index1++;
+                    row++;
 
                     Label lblTermvalue = new Label();
                     lblTermvalue.Text = course.TermName;
@@ -147,7 +147,7 @@ namespace Veldevik.Parent
                     btnCCE.HeightRequest = 35;
                     // The button is still added to its cell when the flag is false, only hidden,
                     // so the column keeps its place.
-                    btnCCE.IsVisible = Convert.ToBoolean(course.IsCCEReport);
+                    btnCCE.IsVisible = course.IsCCEReport;
                     btnCCE.Clicked += btnCCE_Clicked;
                     // The row's model travels on CommandParameter so the shared click handler can
                     // tell which term was chosen.
@@ -159,13 +159,13 @@ namespace Veldevik.Parent
                     btnAcademics.BackgroundColor = Color.Gray;
                     btnAcademics.Margin = new Thickness(2);
                     btnAcademics.HeightRequest = 35;
-                    btnAcademics.IsVisible = Convert.ToBoolean(course.IsAcademicReport);
+                    btnAcademics.IsVisible = course.IsAcademicReport;
                     btnAcademics.Clicked += btnAcademics_Clicked;
                     btnAcademics.CommandParameter = course;
 
-                    grid.Children.Add(lblTermvalue, 0, index1);
-                    grid.Children.Add(btnCCE, 1, index1);
-                    grid.Children.Add(btnAcademics, 2, index1);
+                    grid.Children.Add(lblTermvalue, 0, row);
+                    grid.Children.Add(btnCCE, 1, row);
+                    grid.Children.Add(btnAcademics, 2, row);
 
                 }
                 // The grid is appended, not swapped in, so calling this again would stack a second
@@ -219,10 +219,10 @@ namespace Veldevik.Parent
                 grid.Children.Add(lblTermHeader, 0, 0);
                 grid.Children.Add(lblMarkingPeriodHeader, 1, 0);
                 
-                int index1 = 0;
+                int row = 0;
                 foreach (var course in coursesList)
                 {
-                    index1++;
+                    row++;
 
                     Label lblTermvalue = new Label();
                     lblTermvalue.Text = course.TermName;
@@ -243,8 +243,8 @@ namespace Veldevik.Parent
 
                     
 
-                    grid.Children.Add(lblTermvalue, 0, index1);
-                    grid.Children.Add(btnMarkingPeriod, 1, index1); 
+                    grid.Children.Add(lblTermvalue, 0, row);
+                    grid.Children.Add(btnMarkingPeriod, 1, row); 
 
                 }
                 // Appended like the term grid, so repeated calls would add more tables.
@@ -282,7 +282,7 @@ namespace Veldevik.Parent
             }
             else if (Device.OS == TargetPlatform.Android)
             {
-                Navigation.PushAsync(new GrdaesIFrame(absoluteUrl));
+                Navigation.PushAsync(new GradesIFrame(absoluteUrl));
             }
         }
 
@@ -307,7 +307,7 @@ namespace Veldevik.Parent
             }
             else if (Device.OS == TargetPlatform.Android)
             {
-                Navigation.PushAsync(new GrdaesIFrame(absoluteUrl));
+                Navigation.PushAsync(new GradesIFrame(absoluteUrl));
             }
         }
 
@@ -332,7 +332,7 @@ namespace Veldevik.Parent
             }
             else if (Device.OS == TargetPlatform.Android)
             {
-                Navigation.PushAsync(new GrdaesIFrame(absoluteUrl));
+                Navigation.PushAsync(new GradesIFrame(absoluteUrl));
             }
         }
 

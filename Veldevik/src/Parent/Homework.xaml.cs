@@ -39,9 +39,7 @@ namespace Veldevik.Parent
 
                 // Sorts newest first. The sort is deferred and runs when the ListView enumerates
                 // it.
-                var _list = result.OrderByDescending(o => o.Date);
-
-                HomeworkList.ItemsSource = _list;
+                HomeworkList.ItemsSource = result.OrderByDescending(o => o.Date);
             }
             catch (Exception ex)
             {
@@ -52,13 +50,13 @@ namespace Veldevik.Parent
         /// The parameter comes from the tap recognizer's CommandParameter, which the template binds
         /// to the homework's Id.
         /// </summary>
-        async void DowloadAttachment_Tapped(object sender, EventArgs e)
+        async void DownloadAttachment_Tapped(object sender, EventArgs e)
         {
             try
             {
-                var classid = ((TappedEventArgs)e).Parameter;
+                var homeworkId = ((TappedEventArgs)e).Parameter;
 
-                await Navigation.PushAsync(new HomeworkAttachmentList(classid));
+                await Navigation.PushAsync(new HomeworkAttachmentList(homeworkId));
             }
             catch (Exception)
             {
@@ -72,9 +70,9 @@ namespace Veldevik.Parent
         {
             try
             {
-                var button = (ToolbarItem)sender;
+                var toolbarItem = (ToolbarItem)sender;
 
-                switch (button.CommandParameter as string)
+                switch (toolbarItem.CommandParameter as string)
                 {
                     case "Profile":
                         {

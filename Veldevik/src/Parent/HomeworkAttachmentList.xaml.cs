@@ -31,10 +31,10 @@ namespace Veldevik.Parent
                 // Stored on the shared session details before serializing them, so the fetch
                 // request carries this homework's ID and later pages see it too.
                 SelectedChildData.SessionDetails.HomeWorkID = new Guid(homeworkid.ToString());
-                HttpFactory HttpFactory = new HttpFactory();
+                HttpFactory httpFactory = new HttpFactory();
                 // The session details are sent as a JSON string; the result replaces the list's
                 // whole ItemsSource.
-                List<PortalHomeWorkAttachment> homeworkList = await HttpFactory.GetDataAsync<List<PortalHomeWorkAttachment>>("PortalHomeWorkAttachmentList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
+                List<PortalHomeWorkAttachment> homeworkList = await httpFactory.GetDataAsync<List<PortalHomeWorkAttachment>>("PortalHomeWorkAttachmentList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
                 HomeworkAttachments.ItemsSource = homeworkList;
             }
             catch (Exception ex)
@@ -50,10 +50,9 @@ namespace Veldevik.Parent
         {
             try
             {
-                PortalHomeWorkAttachment obj = ((TappedEventArgs)e).Parameter as PortalHomeWorkAttachment;
+                PortalHomeWorkAttachment attachment = ((TappedEventArgs)e).Parameter as PortalHomeWorkAttachment;
 
-                byte[] byteAttachment = obj.Attachment;
-                DependencyService.Get<IDownloadManager>().SaveFileToDisk(obj.FileName, byteAttachment);
+                DependencyService.Get<IDownloadManager>().SaveFileToDisk(attachment.FileName, attachment.Attachment);
             }
             catch (Exception ex)
             {
@@ -67,8 +66,7 @@ namespace Veldevik.Parent
             {
                 // The toolbar item's CommandParameter string picks the page; any unmatched string
                 // shows an alert instead.
-                string Option = (sender as ToolbarItem).CommandParameter as string;
-                switch (Option)
+                switch ((sender as ToolbarItem).CommandParameter as string)
                 {
                     case "Profile":
                         Navigation.PushAsync(new ProfilePage());

@@ -23,10 +23,10 @@ namespace Veldevik.Parent
         {
             InitializeComponent();
             NavigationPage.SetBackButtonTitle(this, "Back");
-            GetImagegallery(imageGallery, galleryflag);
+            GetImageGallery(imageGallery, galleryflag);
         }
 
-        private void GetImagegallery(List<PortalGalleryList> imageGallery, bool galleryflag)
+        private void GetImageGallery(List<PortalGalleryList> imageGallery, bool galleryflag)
         {
             try
             {
@@ -38,7 +38,7 @@ namespace Veldevik.Parent
                 {
                     // Each video gets its own recognizer whose CommandParameter is the item's
                     // Path, and tapping it opens the player for that URL.
-                    foreach (PortalGalleryList items in imageGallery)
+                    foreach (PortalGalleryList item in imageGallery)
                     {
                         TapGestureRecognizer tapGestureButton = new TapGestureRecognizer();
 
@@ -58,12 +58,12 @@ namespace Veldevik.Parent
                         Image objImage = new Image();
                         // Thumb must be an absolute URI; a bad one throws and the catch stops the
                         // rest of the list from being built.
-                        var uri = new Uri(items.Thumb);
+                        var uri = new Uri(item.Thumb);
                         objImage.Source = ImageSource.FromUri(uri);
                         objImage.WidthRequest = 80;
                         objImage.HeightRequest = 80;
                         objImage.Aspect = Aspect.Fill;
-                        tapGestureButton.CommandParameter = items.Path;
+                        tapGestureButton.CommandParameter = item.Path;
                         objImage.GestureRecognizers.Add(tapGestureButton);
 
                         Frame frame = new Frame
@@ -115,7 +115,7 @@ namespace Veldevik.Parent
                 }
                 int rows = 0;
                 int columns = 0;
-                foreach (PortalGalleryList items in imageGallery)
+                foreach (PortalGalleryList item in imageGallery)
                 {
                     TapGestureRecognizer tapGestureImageDownload = new TapGestureRecognizer();
 
@@ -127,7 +127,6 @@ namespace Veldevik.Parent
                             selectedimage = image;
                             if (image != null)
                             {
-                                MemoryStream ms = new MemoryStream(selectedimage);
                                 DependencyService.Get<IDownloadManager>().SavePictureToDisk("image", selectedimage);
                             }
                         }
@@ -146,18 +145,18 @@ namespace Veldevik.Parent
                     };
                     // The icon carries the raw image bytes so the handler saves exactly this
                     // item's picture.
-                    tapGestureImageDownload.CommandParameter = items.Image;
+                    tapGestureImageDownload.CommandParameter = item.Image;
                     objDownload.GestureRecognizers.Add(tapGestureImageDownload);
                     // An empty stream stands in when the item has no bytes, so the Image gets a
                     // source that shows nothing.
-                    MemoryStream stream1 = new MemoryStream();
-                    if (items.Image != null)
+                    MemoryStream stream = new MemoryStream();
+                    if (item.Image != null)
                     {
-                        stream1 = new MemoryStream(items.Image);
+                        stream = new MemoryStream(item.Image);
                     }
                     Image objImage = new Image
                     {
-                        Source = ImageSource.FromStream(() => new MemoryStream(stream1.ToArray())),
+                        Source = ImageSource.FromStream(() => new MemoryStream(stream.ToArray())),
                         Aspect = Aspect.AspectFill,
                         HorizontalOptions = LayoutOptions.Fill,
                         Margin = 5,
@@ -222,7 +221,7 @@ namespace Veldevik.Parent
 
                 // Rows round up so a partial last row fits, e.g. 12 images give 12/5.0 = 2.4, so 3
                 // rows; zero images give zero rows.
-                double rowCount = Math.Ceiling(Convert.ToDouble(imageGallery.Count / 5.0)); ;
+                double rowCount = Math.Ceiling(imageGallery.Count / 5.0);
                 for (int i = 0; i < rowCount; i++)
                 {
                     RowDefinition rowDef = new RowDefinition();
@@ -230,7 +229,7 @@ namespace Veldevik.Parent
                 }
                 int rows = 0;
                 int columns = 0;
-                foreach (PortalGalleryList items in imageGallery)
+                foreach (PortalGalleryList item in imageGallery)
                 {
                     TapGestureRecognizer tapGestureImageDownload = new TapGestureRecognizer();
 
@@ -254,21 +253,21 @@ namespace Veldevik.Parent
                     };
                     // FromStream's lambda returns a fresh copy of this stream on every call, so
                     // each load reads the item's bytes from the start.
-                    MemoryStream stream1 = new MemoryStream();
-                    if (items.Image != null)
+                    MemoryStream stream = new MemoryStream();
+                    if (item.Image != null)
                     {
-                        stream1 = new MemoryStream(items.Image);
+                        stream = new MemoryStream(item.Image);
                     }
                     Image objImage = new Image
                     {
-                        Source = ImageSource.FromStream(() => new MemoryStream(stream1.ToArray())),
+                        Source = ImageSource.FromStream(() => new MemoryStream(stream.ToArray())),
                         WidthRequest = 80,
                         HeightRequest = 80,
                         Aspect = Aspect.Fill,
                     };
-                    // The tap parameter is the item's byte array; items without bytes are skipped
+                    // The tap parameter is the item's byte array; item without bytes are skipped
                     // by the null check in the handler.
-                    tapGestureImageDownload.CommandParameter = items.Image;
+                    tapGestureImageDownload.CommandParameter = item.Image;
                     objImage.GestureRecognizers.Add(tapGestureImageDownload);
 
                     Frame frame = new Frame

@@ -22,23 +22,23 @@ namespace Veldevik.Parent
             NavigationPage.SetBackButtonTitle(this, "Back");
             // Not awaited, so the page appears at once and the lists fill in when both fetches
             // finish.
-            GetImagegallery();
+            GetImageGallery();
 
         }
 
-        async void GetImagegallery() {
+        async void GetImageGallery() {
             try
             {
 
-                HttpFactory httpftry = new HttpFactory();
+                HttpFactory httpFactory = new HttpFactory();
 
                 /* Asssign sessions detail using global class*/
                 SelectedChildData.SessionDetails.GradeLevelID = SelectedChildData.SelectedChild.GradeLevelID;
                 // Both fetches send the same session details, so GradeLevelID must be set above
                 // before either call.
-                List<PortalGallery> imageGallery = await httpftry.GetDataAsync<List<PortalGallery>>("PortalImageGalleryList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
-                List<PortalGallery> VideoGallery = await httpftry.GetDataAsync<List<PortalGallery>>("PortalVideoGalleryList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
-                List<PortalGallery> temp = new List<PortalGallery>();
+                List<PortalGallery> imageGallery = await httpFactory.GetDataAsync<List<PortalGallery>>("PortalImageGalleryList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
+                List<PortalGallery> videoGallery = await httpFactory.GetDataAsync<List<PortalGallery>>("PortalVideoGalleryList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
+                List<PortalGallery> imageAlbums = new List<PortalGallery>();
                 
                 foreach (var item in imageGallery) {
                     // Albums whose EndDate is today, or that have no end, are still shown; only
@@ -53,16 +53,16 @@ namespace Veldevik.Parent
                         gallery.IsGradeLevelDependent = item.IsGradeLevelDependent;
                         gallery.IsImageGallery = item.IsImageGallery;
                         gallery.IsVideoGallery = item.IsVideoGallery;
-                        temp.Add(gallery);
+                        imageAlbums.Add(gallery);
                     }
                     // ItemsSource is reassigned on every loop pass, so the list shows the filtered
                     // albums newest first once the loop ends; with an empty response it is never
                     // set and the tab stays blank.
-                    ImageGalleryListView.ItemsSource = temp.OrderByDescending(data => data.StartDate);
+                    ImageGalleryListView.ItemsSource = imageAlbums.OrderByDescending(data => data.StartDate);
                 }
 
-                List<PortalGallery> temp1 = new List<PortalGallery>();
-                foreach (var item in VideoGallery) {
+                List<PortalGallery> videoAlbums = new List<PortalGallery>();
+                foreach (var item in videoGallery) {
                     if (item.EndDate == null || item.EndDate >= DateTime.Today) {
                         var gallery = new PortalGallery();
                         gallery.AlbumTile = item.AlbumTile;
@@ -73,9 +73,9 @@ namespace Veldevik.Parent
                         gallery.IsGradeLevelDependent = item.IsGradeLevelDependent;
                         gallery.IsImageGallery = item.IsImageGallery;
                         gallery.IsVideoGallery = item.IsVideoGallery;
-                        temp1.Add(gallery);
+                        videoAlbums.Add(gallery);
                     }
-                    VideoGalleryListView.ItemsSource = temp1.OrderByDescending(data => data.StartDate);
+                    VideoGalleryListView.ItemsSource = videoAlbums.OrderByDescending(data => data.StartDate);
                 }
             }
             catch (System.Exception ex)
@@ -102,7 +102,7 @@ namespace Veldevik.Parent
                         await Navigation.PushAsync(new ImageGalleryView(data.GalleryPath));
                         return;
                     }
-                    HttpFactory httpftry = new HttpFactory();
+                    HttpFactory httpFactory = new HttpFactory();
                     // Session flags and GalleryID are shared state, so they are set right before
                     // the fetch that reads them.
                     SelectedChildData.SessionDetails.IsVideoGallery = false;
@@ -112,7 +112,7 @@ namespace Veldevik.Parent
                     // restores the list when this page shows again.
                     LoaderContainer.IsVisible = true;
                     ImageGalleryListView.IsVisible = false;
-                    var imageGallery = await httpftry.GetDataAsync<List<PortalGalleryList>>("PortalGalleryList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
+                    var imageGallery = await httpFactory.GetDataAsync<List<PortalGalleryList>>("PortalGalleryList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
                     ((ListView)sender).SelectedItem = null;
                     await Navigation.PushAsync(new GalleryImagesView(imageGallery, true));
                 }
@@ -133,13 +133,13 @@ namespace Veldevik.Parent
                 // Albums not flagged as video galleries are ignored on this tab.
                 if (data.IsVideoGallery)
                 {
-                    HttpFactory httpftry = new HttpFactory();
+                    HttpFactory httpFactory = new HttpFactory();
                     // Clearing the image flag keeps one from an earlier image tap from riding
                     // along in this request.
                     SelectedChildData.SessionDetails.IsImageGallery = false;
                     SelectedChildData.SessionDetails.IsVideoGallery = data.IsVideoGallery;
                     SelectedChildData.SessionDetails.GalleryID = data.ID;
-                    var videoGallery = await httpftry.GetDataAsync<List<PortalGalleryList>>("PortalGalleryList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
+                    var videoGallery = await httpFactory.GetDataAsync<List<PortalGalleryList>>("PortalGalleryList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
                     ((ListView)sender).SelectedItem = null;
                     await Navigation.PushAsync(new ImageGallery(videoGallery, false));
                 }

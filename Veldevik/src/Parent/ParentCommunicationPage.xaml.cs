@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 using Xamarin.Forms;
@@ -17,34 +16,33 @@ namespace Veldevik.Parent
 
         ChildrenDetails selectedchild = SelectedChildData.SelectedChild;
 
-        Models.TeacherInformation TeacherInfo = new Models.TeacherInformation();
-        Models.ParentCommunicationCriteria Criteria = new Models.ParentCommunicationCriteria();
+        TeacherInformation teacherInfo = new TeacherInformation();
+        ParentCommunicationCriteria criteria = new ParentCommunicationCriteria();
         CoreService coreService = new CoreService();
 
         public ParentCommunicationPage(TeacherInformation selectedTeacherItem)
         {
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
-            TeacherInfo = selectedTeacherItem;
-            CommunicationPage();
+            teacherInfo = selectedTeacherItem;
+            GetConversation();
         }
 
         /// <summary>
         /// Any failure while loading is swallowed, leaving the previous list in view; the
         /// constructor and SendButton_Clicked call this without awaiting it.
         /// </summary>
-        public async void CommunicationPage(){
+        public async void GetConversation(){
             try
             {                
-                Criteria.EmployeeID = TeacherInfo.TeacherID;
-                Criteria.ParentID = SelectedChildData.SessionDetails.ContactID; 
+                criteria.EmployeeID = teacherInfo.TeacherID;
+                criteria.ParentID = SelectedChildData.SessionDetails.ContactID; 
                 // The list replaces the whole ItemsSource on every call, so a refresh after
                 // sending reloads the full conversation rather than appending one message.
-                var List = await coreService.GetPortalParentChartList(Criteria);
-                listMessages.ItemsSource = List;
-                // The result is cast before LastOrDefault so an empty list yields null, and
-                // ScrollTo then gets a null item.
-                PortalParentCommunication lastMsg = (List as IEnumerable<PortalParentCommunication>).Cast<PortalParentCommunication>().LastOrDefault();
+                var messages = await coreService.GetPortalParentChatList(criteria);
+                listMessages.ItemsSource = messages;
+                // An empty list yields null, and ScrollTo then gets a null item.
+                PortalParentCommunication lastMsg = messages.LastOrDefault();
                 listMessages.ScrollTo(lastMsg, ScrollToPosition.End, true);
             }
             catch (Exception)
@@ -68,15 +66,15 @@ namespace Veldevik.Parent
                 addcommunication.IsTeacher = false;
                 addcommunication.Date = DateTime.Today;
                 addcommunication.ParentID = SelectedChildData.SessionDetails.ContactID;
-                addcommunication.EmployeeID = TeacherInfo.TeacherID;
+                addcommunication.EmployeeID = teacherInfo.TeacherID;
                 addcommunication.Status = true;
-                var query = new HttpFactory();
-                await query.GetDataAsync<PortalParentCommunication>("PortalParentCommunication", "", "insert", JsonConvert.SerializeObject(addcommunication));
+                var httpFactory = new HttpFactory();
+                await httpFactory.GetDataAsync<PortalParentCommunication>("PortalParentCommunication", "", "insert", JsonConvert.SerializeObject(addcommunication));
 
                 message.Text = "";
                 // Reloading after the insert shows the sent message as the server stored it, which
                 // the template selector then places as a parent bubble.
-                CommunicationPage();
+                GetConversation();
             }
             catch (Exception ex)
             {

@@ -6,14 +6,14 @@ using Xamarin.Forms.Xaml;
 namespace Veldevik.Parent
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class GrdaesIFrame : ContentPage
+    public partial class GradesIFrame : ContentPage
     {
         GradesModel gradesModelObj = new GradesModel();
 
         /// <summary>
         /// Without a URL the WebView keeps no source and the page shows blank.
         /// </summary>
-        public GrdaesIFrame()
+        public GradesIFrame()
         {
             InitializeComponent();
         }
@@ -22,7 +22,7 @@ namespace Veldevik.Parent
         /// The url goes into the WebView unchanged, so it must be a complete address the platform
         /// browser can load.
         /// </summary>
-        public GrdaesIFrame(string url)
+        public GradesIFrame(string url)
         {
             InitializeComponent();
             GenerateIframe(url);
