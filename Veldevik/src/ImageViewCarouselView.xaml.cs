@@ -32,29 +32,15 @@ namespace Veldevik
         {
             try
             {
-               // This template is never attached to a view. Its Image is also never added to the
-               // StackLayout it returns.
-               var containerTemplate = new DataTemplate(() =>
-                {
-                    var grid = new StackLayout();
-                    var image = new Image() { WidthRequest = 80, HeightRequest = 80, Aspect = Aspect.Fill };
-                    image.SetBinding(Image.SourceProperty, ".");
-                    return new ViewCell() { View = grid };
-                });
-
                 imageSources = new List<ImageList>();
                 for (int i = 0; i < imageGallery.Count; i++)
                 {
                     PortalGalleryList item = imageGallery[i];
-                    // This first stream is replaced whenever Image is present and left unused when
-                    // it is null.
-                    MemoryStream stream = new MemoryStream();
-
                     // Items with no image bytes are skipped, so imageSources can be shorter than
                     // imageGallery and indexes do not line up; match entries by ID.
                     if (item.Image != null)
                     {
-                        stream = new MemoryStream(item.Image);
+                        MemoryStream stream = new MemoryStream(item.Image);
                         // The lambda hands back a fresh copy of the bytes each time it is called, so
                         // every load reads the whole picture.
                         imageSources.Add(new ImageList() { imageByteArray = ImageSource.FromStream(() => new MemoryStream(stream.ToArray())), ID = item.ID }); 

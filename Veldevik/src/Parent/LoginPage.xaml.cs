@@ -100,11 +100,11 @@ namespace Veldevik.Parent
                     this.btnLogin.Text = "Please wait...";
                     // The AppCenter install id is sent as DeviceToken and is serialized together
                     // with the credentials.
-                    var id = await AppCenter.GetInstallIdAsync();
-                    login.DeviceToken = id.ToString();
-                    HttpFactory _http = new HttpFactory();
+                    var installId = await AppCenter.GetInstallIdAsync();
+                    login.DeviceToken = installId.ToString();
+                    HttpFactory httpFactory = new HttpFactory();
                     // No session back counts as rejected credentials, like an empty ParentId.
-                    var session = await _http.GetDataAsync<LoginSessionDetails>("LoginSessionDetails", "", "FetchWithStringType", JsonConvert.SerializeObject(login)) ?? new LoginSessionDetails();
+                    var session = await httpFactory.GetDataAsync<LoginSessionDetails>("LoginSessionDetails", "", "FetchWithStringType", JsonConvert.SerializeObject(login)) ?? new LoginSessionDetails();
                     if (session != null)
                     {
                         // An empty ParentId in a returned session counts as rejected credentials.

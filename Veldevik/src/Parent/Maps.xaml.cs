@@ -74,12 +74,12 @@ namespace Veldevik.Parent
             try
             {
                 HttpFactory httpFactory = new HttpFactory();
-                var reportCardList = await httpFactory.GetDataAsync<List<PortalTransportDetails>>("PortalTransportDetailsList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
-                if (reportCardList.Count != 0)
+                var transportDetailsList = await httpFactory.GetDataAsync<List<PortalTransportDetails>>("PortalTransportDetailsList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
+                if (transportDetailsList.Count != 0)
                 {
                     // Find returns null when no record matches the selected child. The StopsList
                     // access then throws, and the catch block shows the school location instead.
-                    portalTransportDetails = reportCardList.Find(data => data.StudentID == SelectedChildData.SelectedChild.StudentID);
+                    portalTransportDetails = transportDetailsList.Find(data => data.StudentID == SelectedChildData.SelectedChild.StudentID);
                     if (portalTransportDetails.StopsList != null)
                     {
                         foreach (var item in portalTransportDetails.StopsList)
@@ -87,14 +87,14 @@ namespace Veldevik.Parent
                             // A stop is stored as "latitude$longitude". For example "12.97$77.59"
                             // becomes Position(12.97, 77.59). Entries with no '$', more than one
                             // '$', or an empty side are skipped without error.
-                            var latlangObj = item.Split('$');
-                            if (latlangObj.Length != 0)
+                            var latLong = item.Split('$');
+                            if (latLong.Length != 0)
                             {
-                                if (latlangObj.Length == 2)
+                                if (latLong.Length == 2)
                                 {
-                                    if (latlangObj[0] != "" && latlangObj[1] != "")
+                                    if (latLong[0] != "" && latLong[1] != "")
                                     {
-                                        customMap.RouteCoordinates.Add(new Position(Convert.ToDouble(latlangObj[0].ToString().Trim(), CultureInfo.InvariantCulture), Convert.ToDouble(latlangObj[1].ToString().Trim(), CultureInfo.InvariantCulture)));
+                                        customMap.RouteCoordinates.Add(new Position(Convert.ToDouble(latLong[0].Trim(), CultureInfo.InvariantCulture), Convert.ToDouble(latLong[1].Trim(), CultureInfo.InvariantCulture)));
                                     }                                    
                                 }
                             }
@@ -161,8 +161,8 @@ namespace Veldevik.Parent
                                 // first entry is read. An empty or missing array throws, and the
                                 // load falls back to the school location.
                                 var transportDetail = JsonConvert.DeserializeObject<TransportDetail>(resultForTransport);
-                                var latitude = Convert.ToDouble(transportDetail.Detail_data[0].Latitude.ToString().Trim(), CultureInfo.InvariantCulture);
-                                var longitude = Convert.ToDouble(transportDetail.Detail_data[0].Longitude.ToString().Trim(), CultureInfo.InvariantCulture);
+                                var latitude = Convert.ToDouble(transportDetail.Detail_data[0].Latitude.Trim(), CultureInfo.InvariantCulture);
+                                var longitude = Convert.ToDouble(transportDetail.Detail_data[0].Longitude.Trim(), CultureInfo.InvariantCulture);
                                 customMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(latitude, longitude), Distance.FromMiles(0.5)));
                                 Position position = new Position(latitude, longitude);
                                 Pin transportPin = new Pin
@@ -322,10 +322,10 @@ namespace Veldevik.Parent
                 if (startTimer)
                 {
                     HttpFactory httpFactory = new HttpFactory();
-                    var reportCardList = await httpFactory.GetDataAsync<List<PortalTransportDetails>>("PortalTransportDetailsList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
-                    if (reportCardList.Count != 0)
+                    var transportDetailsList = await httpFactory.GetDataAsync<List<PortalTransportDetails>>("PortalTransportDetailsList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
+                    if (transportDetailsList.Count != 0)
                     {
-                        portalTransportDetails = reportCardList.Find(data => data.StudentID == SelectedChildData.SelectedChild.StudentID);
+                        portalTransportDetails = transportDetailsList.Find(data => data.StudentID == SelectedChildData.SelectedChild.StudentID);
                         // The route and pins are drawn afresh on each tick.
                         customMap.RouteCoordinates.Clear();
                         customMap.Pins.Clear();
@@ -333,14 +333,14 @@ namespace Veldevik.Parent
                         {
                             foreach (var item in portalTransportDetails.StopsList)
                             {
-                                var latlangObj = item.Split('$');
-                                if (latlangObj.Length != 0)
+                                var latLong = item.Split('$');
+                                if (latLong.Length != 0)
                                 {
-                                    if (latlangObj.Length == 2)
+                                    if (latLong.Length == 2)
                                     {
-                                        if (latlangObj[0] != "" && latlangObj[1] != "")
+                                        if (latLong[0] != "" && latLong[1] != "")
                                         {
-                                            customMap.RouteCoordinates.Add(new Position(Convert.ToDouble(latlangObj[0].ToString().Trim(), CultureInfo.InvariantCulture), Convert.ToDouble(latlangObj[1].ToString().Trim(), CultureInfo.InvariantCulture)));
+                                            customMap.RouteCoordinates.Add(new Position(Convert.ToDouble(latLong[0].Trim(), CultureInfo.InvariantCulture), Convert.ToDouble(latLong[1].Trim(), CultureInfo.InvariantCulture)));
                                         }
                                     }
                                 }
@@ -390,8 +390,8 @@ namespace Veldevik.Parent
                                     // Only the first Detail_data entry is used. An empty array
                                     // throws and sends this tick to the school fallback.
                                     var transportDetail = JsonConvert.DeserializeObject<TransportDetail>(resultForTransport);
-                                    var latitude = Convert.ToDouble(transportDetail.Detail_data[0].Latitude.ToString().Trim(), CultureInfo.InvariantCulture);
-                                    var longitude = Convert.ToDouble(transportDetail.Detail_data[0].Longitude.ToString().Trim(), CultureInfo.InvariantCulture);
+                                    var latitude = Convert.ToDouble(transportDetail.Detail_data[0].Latitude.Trim(), CultureInfo.InvariantCulture);
+                                    var longitude = Convert.ToDouble(transportDetail.Detail_data[0].Longitude.Trim(), CultureInfo.InvariantCulture);
                                     customMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(latitude, longitude), Distance.FromMiles(0.5)));
                                     Position position = new Position(latitude, longitude);
                                     Pin transportPin = new Pin

@@ -12,7 +12,7 @@ namespace Veldevik.Parent
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NextPage : ContentPage
     {
-        ForgotPasswordModel NextPasswordModel = new ForgotPasswordModel();
+        ForgotPasswordModel nextPasswordModel = new ForgotPasswordModel();
 
         public class OTPOption
         {
@@ -26,7 +26,7 @@ namespace Veldevik.Parent
         public NextPage(ForgotPasswordModel forgotPasswordModel)
         {
             InitializeComponent();
-            NextPasswordModel = forgotPasswordModel;
+            nextPasswordModel = forgotPasswordModel;
             forgotPasswordModel.Logintype = ELoginType.ForgotPassword;
             forgotPasswordModel.OtpType = EOtpType.Mobile;
             TopStack.BackgroundColor = Color.FromHex(Configuration.TOP_STACK_COLOR);
@@ -41,9 +41,9 @@ namespace Veldevik.Parent
         {
             try
             {
-                forgotPasswordModel = NextPasswordModel;
-                HttpFactory httpClient = new HttpFactory();
-                details = await httpClient.GetDataAsync<LoginSessionDetails>("LoginSessionDetails", "LoginInfo", "FetchWithStringType", JsonConvert.SerializeObject(forgotPasswordModel));
+                forgotPasswordModel = nextPasswordModel;
+                HttpFactory httpFactory = new HttpFactory();
+                details = await httpFactory.GetDataAsync<LoginSessionDetails>("LoginSessionDetails", "LoginInfo", "FetchWithStringType", JsonConvert.SerializeObject(forgotPasswordModel));
                 if (details != null)
                 {
                     if (!string.IsNullOrEmpty(details.MobileNumber) || !string.IsNullOrEmpty(details.Email))

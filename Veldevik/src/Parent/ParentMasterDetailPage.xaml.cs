@@ -14,7 +14,7 @@ namespace Veldevik.Parent
             try
             {
                 InitializeComponent();
-                ChekAppVersion();
+                CheckAppVersion();
                 NavigationPage.SetHasNavigationBar(this, false);
                 MasterPage.ListView.ItemSelected += ListView_ItemSelected;
             }
@@ -23,7 +23,7 @@ namespace Veldevik.Parent
                 
             }
         }
-        private async void ChekAppVersion()
+        private async void CheckAppVersion()
         {
             try
             {
@@ -34,8 +34,8 @@ namespace Veldevik.Parent
                 // store, so this is a string comparison, not an ordering.
                 if (CrossLatestVersion.Current.InstalledVersionNumber != version)
                 {
-                var res =await DisplayAlert("New Version", "There is a new version of this app available. Would you like to update now?", "Yes", "No");
-                        if (res)
+                var update = await DisplayAlert("New Version", "There is a new version of this app available. Would you like to update now?", "Yes", "No");
+                        if (update)
                         {
                             await CrossLatestVersion.Current.OpenAppInStore();
                         }
@@ -70,8 +70,7 @@ namespace Veldevik.Parent
                 }
                 else if(item.Title == "Dashboard")
                 {
-                    var page1 = (Page)Activator.CreateInstance(item.TargetType);
-                    Detail = new NavigationPage(page1);
+                    Detail = new NavigationPage((Page)Activator.CreateInstance(item.TargetType));
                     IsPresented = false;
                     // Clearing the selection lets the same entry be chosen again; otherwise
                     // ItemSelected would not fire for a repeat tap.

@@ -21,7 +21,7 @@ namespace Veldevik.Parent
             NavigationPage.SetBackButtonTitle(this, "Back");
             SchoolImage.Source = Configuration.SCHOOL_ICON;
             DashboardContainer.IsVisible = false;
-            DashboardLoder.IsVisible = true;
+            DashboardLoader.IsVisible = true;
             loginUserName.Text = "Welcome, " + SelectedChildData.SessionDetails.LoginUserName + "!";
             GetChildren();
         }
@@ -41,8 +41,8 @@ namespace Veldevik.Parent
         {
             try
             {
-                HttpFactory _httpFactory = new HttpFactory();
-                var response = await _httpFactory.GetDataAsync<List<ChildrenDetails>>("ChildrenDetailList", "LoginSessionDetails",
+                HttpFactory httpFactory = new HttpFactory();
+                var response = await httpFactory.GetDataAsync<List<ChildrenDetails>>("ChildrenDetailList", "LoginSessionDetails",
                                                  "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
 
                 foreach(var child in response)
@@ -63,14 +63,14 @@ namespace Veldevik.Parent
                 }
                 // Oldest first: ordering by ascending date of birth puts the earliest DOB at the
                 // top. OrderBy is stable, so children with equal DOB keep the server's order.
-                var filteredList = response.OrderBy(c => c.DOB).ToList();
+                var sortedChildren = response.OrderBy(c => c.DOB).ToList();
 
                 // Cleared before adding so the list holds only the latest fetch results.
                 ChildContainer.Children.Clear();
-                foreach (var school in filteredList)
+                foreach (var childItem in sortedChildren)
                 {
-                    TapGestureRecognizer ChildDetails = new TapGestureRecognizer();
-                    ChildDetails.Tapped += (s, e) =>
+                    TapGestureRecognizer childTapGesture = new TapGestureRecognizer();
+                    childTapGesture.Tapped += (s, e) =>
                     {
                         try
                         {
@@ -102,7 +102,7 @@ namespace Veldevik.Parent
                     };
 
                     
-                    var boxView = new Frame
+                    var rowFrame = new Frame
                     {
                         BackgroundColor = Color.AliceBlue,
                         Margin = new Thickness(0),
@@ -111,7 +111,7 @@ namespace Veldevik.Parent
                     };
                     // Binding the row's data here is what the Tapped handler reads back as
                     // e.Parameter.
-                    ChildDetails.CommandParameter = school;
+                    childTapGesture.CommandParameter = childItem;
              
 
 
@@ -119,7 +119,7 @@ namespace Veldevik.Parent
                     // on the row selects the child.
                     var contentGrid = new Grid
                     {
-                        GestureRecognizers = { ChildDetails },
+                        GestureRecognizers = { childTapGesture },
                         HorizontalOptions = LayoutOptions.FillAndExpand,
                  
                     };
@@ -127,11 +127,11 @@ namespace Veldevik.Parent
                     contentGrid.ColumnDefinitions.Add(new ColumnDefinition { });
                     // The second column has zero width, so the empty secondColumn takes no space
                     // and the details layout gets the full row.
-                    var colDefinitio = new ColumnDefinition { };
-                    colDefinitio.Width = new GridLength(0);
-                    contentGrid.ColumnDefinitions.Add(colDefinitio);
+                    var secondColumnDefinition = new ColumnDefinition { };
+                    secondColumnDefinition.Width = new GridLength(0);
+                    contentGrid.ColumnDefinitions.Add(secondColumnDefinition);
 
-                    var chilDetailsStackLayout = new StackLayout
+                    var childDetailsStackLayout = new StackLayout
                     {
                         Orientation = StackOrientation.Horizontal,
                         BackgroundColor = Color.AliceBlue
@@ -142,7 +142,7 @@ namespace Veldevik.Parent
 
                         HeightRequest = 60,
                         WidthRequest = 60,
-                        Source = school.ChildImage,
+                        Source = childItem.ChildImage,
                         Margin = new Thickness(0,0,5,0)
                     };
 
@@ -158,14 +158,14 @@ namespace Veldevik.Parent
                     var childName = new Label
                     {
                         FontSize = 20,
-                        Text = school.StudentName,
+                        Text = childItem.StudentName,
                         LineBreakMode = LineBreakMode.TailTruncation
                     };
 
                     var childDetail = new Label
                     {
                         FontSize = 15,
-                        Text = school.GradeSection,
+                        Text = childItem.GradeSection,
                         TextColor = Color.Gray,
                         LineBreakMode = LineBreakMode.TailTruncation
                     };
@@ -173,7 +173,7 @@ namespace Veldevik.Parent
                     var childSchoolName = new Label
                     {
                         FontSize = 15,
-                        Text = school.PrimarySchool,
+                        Text = childItem.PrimarySchool,
                         TextColor = Color.Gray,
                         LineBreakMode = LineBreakMode.TailTruncation
                        };
@@ -182,8 +182,8 @@ namespace Veldevik.Parent
                     childNameStackLayout.Children.Add(childDetail);
                     childNameStackLayout.Children.Add(childSchoolName);
 
-                    chilDetailsStackLayout.Children.Add(childImage);
-                    chilDetailsStackLayout.Children.Add(childNameStackLayout);
+                    childDetailsStackLayout.Children.Add(childImage);
+                    childDetailsStackLayout.Children.Add(childNameStackLayout);
 
                     StackLayout secondColumn = new StackLayout
                     {
@@ -191,23 +191,23 @@ namespace Veldevik.Parent
                     };
 
                     // Column 0 holds photo and text; column 1 is the zero-width column.
-                    contentGrid.Children.Add(chilDetailsStackLayout, 0, 0);
+                    contentGrid.Children.Add(childDetailsStackLayout, 0, 0);
                     contentGrid.Children.Add(secondColumn, 1, 0);
 
-                    boxView.Content = contentGrid;
+                    rowFrame.Content = contentGrid;
 
-                    ChildContainer.Children.Add(boxView);
+                    ChildContainer.Children.Add(rowFrame);
                 }
 
                 // The indicator and the content swap only after every row is built, so rows never
                 // appear one at a time.
                 DashboardContainer.IsVisible = true;
-                DashboardLoder.IsVisible = false;
+                DashboardLoader.IsVisible = false;
             }
             catch (Exception ex)
             {
                 DashboardContainer.IsVisible = true;
-                DashboardLoder.IsVisible = false;
+                DashboardLoader.IsVisible = false;
                 await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
@@ -219,27 +219,27 @@ namespace Veldevik.Parent
         {
             try
             {
-                HttpFactory _httpFactory = new HttpFactory();
+                HttpFactory httpFactory = new HttpFactory();
               // Posts the same session details as the children fetch, but parses the reply as food
               // items.
-              var response = await  _httpFactory.GetDataAsync<List<FoodItemsModel>>("PortalAnnouncementList", "LoginSessionDetails",
+              var response = await  httpFactory.GetDataAsync<List<FoodItemsModel>>("PortalAnnouncementList", "LoginSessionDetails",
                                                  "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
                 
                 foreach (var food in response)
                 {
-                    TapGestureRecognizer Item = new TapGestureRecognizer();
-                    Item.Tapped += (s, e) =>
+                    TapGestureRecognizer itemTapGesture = new TapGestureRecognizer();
+                    itemTapGesture.Tapped += (s, e) =>
                     {
                         try
                         {
 
-                            var child = (e as TappedEventArgs).Parameter as FoodItemsModel;
-                            if (child != null)
+                            var foodItem = (e as TappedEventArgs).Parameter as FoodItemsModel;
+                            if (foodItem != null)
                             {
                              
                                 // Tapping shows the item's heading and message in an alert; the
                                 // alert task is not awaited.
-                                DisplayAlert(child.Heading, child.Message, "Ok");
+                                DisplayAlert(foodItem.Heading, foodItem.Message, "Ok");
                             }
 
                         }
@@ -248,14 +248,14 @@ namespace Veldevik.Parent
 
                         }
                     };
-                    Item.CommandParameter = food;
+                    itemTapGesture.CommandParameter = food;
                     var flowItemGrid = new StackLayout
                     {
                         BackgroundColor = Color.White,
                         Orientation = StackOrientation.Horizontal,
                         GestureRecognizers =
                         {
-                              Item
+                              itemTapGesture
                         },
                     };
 
@@ -265,27 +265,27 @@ namespace Veldevik.Parent
                         BackgroundColor = Color.FromHex("#FF317D"),
                     };
 
-                    var BoxDetailsStackLayout = new StackLayout();
+                    var boxDetailsStackLayout = new StackLayout();
 
-                    var Heading = new Label
+                    var heading = new Label
                     {
                         Text = food.Heading,
                         FontAttributes=FontAttributes.Bold,
                         LineBreakMode = LineBreakMode.TailTruncation
                     };
 
-                    var Message = new Label
+                    var message = new Label
                     {
                         Text = food.Message,
                         LineBreakMode = LineBreakMode.TailTruncation
                     };
 
-                    BoxDetailsStackLayout.Children.Add(Heading);
-                    BoxDetailsStackLayout.Children.Add(Message);
+                    boxDetailsStackLayout.Children.Add(heading);
+                    boxDetailsStackLayout.Children.Add(message);
 
 
                     flowItemGrid.Children.Add(greySpanningBoxView);
-                    flowItemGrid.Children.Add(BoxDetailsStackLayout);
+                    flowItemGrid.Children.Add(boxDetailsStackLayout);
 
                 }
                     

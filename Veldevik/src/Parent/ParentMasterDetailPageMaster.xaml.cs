@@ -45,10 +45,10 @@ namespace Veldevik.Parent
             else
             {
                 //convert the given byte aray to stream and assign them to the image 
-                MemoryStream ProfilePicture = new MemoryStream(SelectedChildData.SessionDetails.Picture);
+                MemoryStream profilePicture = new MemoryStream(SelectedChildData.SessionDetails.Picture);
                 // The factory lambda hands back a fresh copy each time, so every load reads the
                 // whole picture.
-                userImage.Source = ImageSource.FromStream(() => new MemoryStream(ProfilePicture.ToArray()));
+                userImage.Source = ImageSource.FromStream(() => new MemoryStream(profilePicture.ToArray()));
             }
             //Assign the view model
             BindingContext = new ParentMasterDetailPageMasterViewModel();

@@ -19,7 +19,7 @@ namespace Veldevik.Parent
         {
             InitializeComponent();
 
-            getChildInvoices();
+            GetPocketMoney();
 
 
         }
@@ -28,11 +28,11 @@ namespace Veldevik.Parent
         /// Runs as async void from the constructor, so the page appears before the data arrives.
         /// Any failure leaves the labels and lists empty and is shown in an alert.
         /// </summary>
-        async void getChildInvoices()
+        async void GetPocketMoney()
         {
             try
             {
-                var httpftry = new HttpFactory();
+                var httpFactory = new HttpFactory();
 
                 // SelectedTab is part of the serialized session details, so it must be set before
                 // each fetch; the same endpoint returns collections or deductions depending on its
@@ -42,26 +42,26 @@ namespace Veldevik.Parent
                 // session details.
                 SelectedChildData.SessionDetails.ActiveStudentId = SelectedChildData.SelectedChild.StudentID;
 
-                List<PocketMoneyModel> postlist = await httpftry.GetDataAsync<List<PocketMoneyModel>>("PortalPocketMoneyList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
+                List<PocketMoneyModel> collections = await httpFactory.GetDataAsync<List<PocketMoneyModel>>("PortalPocketMoneyList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
 
                 // Amount is converted per row and summed as a double, so the label shows the raw
                 // double text (for example 150 + 75.5 gives "225.5") with no currency formatting.
                 // An empty list gives "0".
-                collection.Text = postlist.Sum(data => { return Convert.ToDouble(data.Amount); }).ToString();
+                collection.Text = collections.Sum(data => { return Convert.ToDouble(data.Amount); }).ToString();
 
                 // To order 
-                PocketMoneyCollection.ItemsSource = postlist.OrderByDescending(o => o.PaidDate); ;
+                PocketMoneyCollection.ItemsSource = collections.OrderByDescending(o => o.PaidDate);
 
                 // Switching the tab only after the first fetch has completed keeps the second
                 // request from reusing the collection setting.
                 SelectedChildData.SessionDetails.SelectedTab = ActiveTab.PocketMoneyDeduction;
 
-                List<PocketMoneyModel> postlist2 = await httpftry.GetDataAsync<List<PocketMoneyModel>>("PortalPocketMoneyList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
+                List<PocketMoneyModel> deductions = await httpFactory.GetDataAsync<List<PocketMoneyModel>>("PortalPocketMoneyList", "LoginSessionDetails", "fetch", JsonConvert.SerializeObject(SelectedChildData.SessionDetails));
 
-                deduction.Text = postlist2.Sum(data => { return Convert.ToDouble(data.Amount); }).ToString();
+                deduction.Text = deductions.Sum(data => { return Convert.ToDouble(data.Amount); }).ToString();
 
                 // To order 
-                PocketMoneyDeduction.ItemsSource = postlist2.OrderByDescending(o => o.Date);
+                PocketMoneyDeduction.ItemsSource = deductions.OrderByDescending(o => o.Date);
 
                 // Balance
                 cBalance.Text = SelectedChildData.SelectedChild.RemainPocketMoney;
@@ -120,8 +120,8 @@ namespace Veldevik.Parent
             try
             {
 
-                ToolbarItem tlbItem = (ToolbarItem)sender;
-                switch (tlbItem.CommandParameter as string)
+                ToolbarItem toolbarItem = (ToolbarItem)sender;
+                switch (toolbarItem.CommandParameter as string)
                 {
 
 

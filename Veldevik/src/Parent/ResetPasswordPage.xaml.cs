@@ -11,19 +11,19 @@ namespace Veldevik.Parent
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ResetPasswordPage : ContentPage
     {
-        ForgotPasswordModel NextPasswordModel = new ForgotPasswordModel();
+        ForgotPasswordModel nextPasswordModel = new ForgotPasswordModel();
         ForgotPasswordModel forgotPasswordModel = new ForgotPasswordModel();
         LoginSessionDetails details = new LoginSessionDetails();
         List<OTPOption> sendOTPOption = new List<OTPOption>();
       
         /// <summary>
         /// The parameter hides the field of the same name, so the lines below edit the caller's
-        /// object, which NextPasswordModel also refers to.
+        /// object, which nextPasswordModel also refers to.
         /// </summary>
         public ResetPasswordPage(ForgotPasswordModel forgotPasswordModel)
         {
             InitializeComponent();
-            NextPasswordModel = forgotPasswordModel;
+            nextPasswordModel = forgotPasswordModel;
             if (Configuration.ORG_CODE == "")
             {
                 forgotPasswordModel.OrgCode = "";
@@ -46,7 +46,7 @@ namespace Veldevik.Parent
             {
                 // Both fields now refer to the caller's model, so every change below is made to
                 // that object too.
-                forgotPasswordModel = NextPasswordModel;
+                forgotPasswordModel = nextPasswordModel;
                 forgotPasswordModel.NewPassword = NewPassword.Text;
                 forgotPasswordModel.ConfirmPassword = ConfirmPassword.Text;
                 // An Entry that was never typed in can have null Text; the throw then lands in the
@@ -62,10 +62,10 @@ namespace Veldevik.Parent
                     HttpFactory httpFactory = new HttpFactory();
                     // ConfigureAwait(true) resumes on the UI thread, which the button and label
                     // updates after the await need.
-                    var responsedata = await httpFactory.GetDataAsync<LoginSessionDetails>("LoginSessionDetails", "LoginInfo", "FetchWithStringType", JsonConvert.SerializeObject(forgotPasswordModel)).ConfigureAwait(true);
+                    var response = await httpFactory.GetDataAsync<LoginSessionDetails>("LoginSessionDetails", "LoginInfo", "FetchWithStringType", JsonConvert.SerializeObject(forgotPasswordModel)).ConfigureAwait(true);
                     // A null reply is taken as failure: the button is restored and no message is
                     // shown.
-                    if (responsedata != null)
+                    if (response != null)
                     {
                         await DisplayAlert("Alert!", "Password changed Successfully", "Ok");
                         BtnReset.Text = "Next";

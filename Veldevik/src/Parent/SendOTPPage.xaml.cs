@@ -10,7 +10,7 @@ namespace Veldevik.Parent
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SendOTPPage : ContentPage
     {
-        ForgotPasswordModel NextPasswordModel = new ForgotPasswordModel();
+        ForgotPasswordModel nextPasswordModel = new ForgotPasswordModel();
         ForgotPasswordModel forgotPasswordModel = new ForgotPasswordModel();
         LoginSessionDetails details = new LoginSessionDetails();
         List<OTPOption> sendOTPOption = new List<OTPOption>();
@@ -19,8 +19,8 @@ namespace Veldevik.Parent
         {
             InitializeComponent();
             OTP.BindingContext = forgotPasswordModel;
-            NextPasswordModel = forgotPasswordModel;
-            // This writes to the caller's model, which NextPasswordModel also references, so Start
+            nextPasswordModel = forgotPasswordModel;
+            // This writes to the caller's model, which nextPasswordModel also references, so Start
             // then replaces Logintype with OTP before the request is sent.
             forgotPasswordModel.Logintype = ELoginType.ForgotPassword;
             TopStack.BackgroundColor = Color.FromHex(Configuration.TOP_STACK_COLOR);
@@ -42,16 +42,13 @@ namespace Veldevik.Parent
 
                 // Both fields now refer to the caller's model, so the Logintype and OtpType
                 // changes are shared with it and are carried into ResetPasswordPage.
-                forgotPasswordModel = NextPasswordModel;
+                forgotPasswordModel = nextPasswordModel;
                 BtnReSendOTP.Text = "Resend";
                 BtnReSendOTP.IsEnabled = false;
                 RemainingTimeLayout.IsVisible = false;
                 forgotPasswordModel.Logintype = ELoginType.OTP;
-                HttpFactory factory = new HttpFactory();
-                details = new LoginSessionDetails();
-                LoginSessionDetails response =
-                await factory.GetDataAsync<LoginSessionDetails>("LoginSessionDetails", "LoginInfo", "FetchWithStringType", JsonConvert.SerializeObject(forgotPasswordModel));
-                details = response;
+                HttpFactory httpFactory = new HttpFactory();
+                details = await httpFactory.GetDataAsync<LoginSessionDetails>("LoginSessionDetails", "LoginInfo", "FetchWithStringType", JsonConvert.SerializeObject(forgotPasswordModel));
                 // A null response or an exception leaves no countdown, so Resend is enabled at
                 // once for a retry.
                 if (details != null)
@@ -114,11 +111,8 @@ namespace Veldevik.Parent
                 BtnReSendOTP.IsEnabled = false;
                 RemainingTimeLayout.IsVisible = false;
                 forgotPasswordModel.Logintype = ELoginType.OTP;
-                HttpFactory factory = new HttpFactory();
-                details = new LoginSessionDetails();
-                LoginSessionDetails response =
-                await factory.GetDataAsync<LoginSessionDetails>("LoginSessionDetails", "LoginInfo", "FetchWithStringType", JsonConvert.SerializeObject(forgotPasswordModel));
-                details = response;
+                HttpFactory httpFactory = new HttpFactory();
+                details = await httpFactory.GetDataAsync<LoginSessionDetails>("LoginSessionDetails", "LoginInfo", "FetchWithStringType", JsonConvert.SerializeObject(forgotPasswordModel));
                 if (details != null)
                 {
                     EnterOTPLayout.IsVisible = true;

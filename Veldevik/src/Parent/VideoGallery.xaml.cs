@@ -20,7 +20,7 @@ namespace Veldevik.Parent
             {
                 // Clearing the source when the page leaves view stops the web view from continuing
                 // to play the video in the background.
-                GradeWebView.Source = "";
+                VideoWebView.Source = "";
             }
             catch(Exception ex)
             {
@@ -33,15 +33,15 @@ namespace Veldevik.Parent
         public VideoGallery(string videoPath)
         {
             InitializeComponent();
-            GetImagegallery(videoPath);
+            ShowVideo(videoPath);
         }
-        void GetImagegallery(string videoPath)
+        void ShowVideo(string videoPath)
         {
             try
             {
                 // Kept so the download tap can save the same URL that is being shown.
                 videopath = videoPath;
-                GradeWebView.Source = videoPath;
+                VideoWebView.Source = videoPath;
             }
             catch(Exception ex)
             {

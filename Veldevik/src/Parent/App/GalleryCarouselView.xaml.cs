@@ -12,7 +12,7 @@ namespace Veldevik.Parent.App
     {
         int index;
         byte[] selectedimage;
-        List<PortalGalleryList> GalleryImages;
+        List<PortalGalleryList> galleryImages;
         public GalleryCarouselView()
         {
             InitializeComponent();
@@ -25,11 +25,11 @@ namespace Veldevik.Parent.App
             // Set here so Share and Download act on the tapped picture even if PositionSelected
             // never fires.
             selectedimage = SelectedImage.Image;
-            GalleryImages = imageGallery;
-            MYcarousel.ItemsSource = GalleryImages;
+            galleryImages = imageGallery;
+            GalleryCarousel.ItemsSource = galleryImages;
             // Counter is used as the carousel position, so each item's Counter must equal its
             // index in imageGallery; for example, the fourth picture has Counter 3.
-            MYcarousel.Position = SelectedImage.Counter;
+            GalleryCarousel.Position = SelectedImage.Counter;
             index = SelectedImage.Counter;
         }
 
@@ -37,10 +37,10 @@ namespace Veldevik.Parent.App
         {
             // Looks the item up by Counter instead of indexing the list; if nothing matches, the
             // previous picture stays selected.
-            var Currentimage = GalleryImages.Where(cond => cond.Counter == e.NewValue).FirstOrDefault();
-            if (Currentimage != null)
+            var currentImage = galleryImages.Where(cond => cond.Counter == e.NewValue).FirstOrDefault();
+            if (currentImage != null)
             {
-                selectedimage = Currentimage.Image;
+                selectedimage = currentImage.Image;
             }
         }
 
@@ -49,7 +49,7 @@ namespace Veldevik.Parent.App
 
         }
 
-        private void SahreButton_Clicked(object sender, EventArgs e)
+        private void ShareButton_Clicked(object sender, EventArgs e)
         {
             try
             {
@@ -66,7 +66,7 @@ namespace Veldevik.Parent.App
         {
             try
             {
-                if (selectedimage != null && selectedimage != null)
+                if (selectedimage != null)
                 {
                     if (Device.OS == TargetPlatform.iOS)
                     {

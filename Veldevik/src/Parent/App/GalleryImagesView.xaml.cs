@@ -7,7 +7,7 @@ namespace Veldevik.Parent.App
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GalleryImagesView : ContentPage
     {
-        List<PortalGalleryList> GallaryImages;
+        List<PortalGalleryList> galleryImages;
         public GalleryImagesView()
         {
             InitializeComponent();
@@ -16,8 +16,8 @@ namespace Veldevik.Parent.App
         public GalleryImagesView(List<PortalGalleryList> imageGallery, bool galleryflag)
         {
             InitializeComponent();
-            GallaryImages = imageGallery;
-            GalleryList.FlowItemsSource = GallaryImages;
+            galleryImages = imageGallery;
+            GalleryList.FlowItemsSource = galleryImages;
             GalleryList.FlowItemTapped += GalleryList_ItemTapped;
 
         }
@@ -25,9 +25,9 @@ namespace Veldevik.Parent.App
         {
             // The carousel constructor reads Image and Counter from this item, so it must be a
             // PortalGalleryList.
-            var itemtapped = e.Item as PortalGalleryList;
+            var tappedImage = e.Item as PortalGalleryList;
             // The carousel gets the same list, so its positions line up with each Counter.
-            Navigation.PushAsync(new GalleryCarouselView(GallaryImages, itemtapped));
+            Navigation.PushAsync(new GalleryCarouselView(galleryImages, tappedImage));
         }
     }
 }
