@@ -25,10 +25,10 @@ namespace   Veldevik.Parent.App.Droid
             // renderer is not restyled.
             if (e.OldElement == null)
             {
-                GradientDrawable gd = new GradientDrawable();
-                gd.SetStroke(3, Android.Graphics.Color.DeepSkyBlue);
-                gd.SetColor(Android.Graphics.Color.White.ToArgb());
-                Control.SetBackground(gd);
+                GradientDrawable drawable = new GradientDrawable();
+                drawable.SetStroke(3, Android.Graphics.Color.DeepSkyBlue);
+                drawable.SetColor(Android.Graphics.Color.White.ToArgb());
+                Control.SetBackground(drawable);
 
             }
             

@@ -4,8 +4,6 @@ using Android.Graphics;
 using Android.OS;
 using Veldevik.Parent;
 
-using Xamarin.Forms.Platform.Android;
-
 [assembly: Xamarin.Forms.Dependency(typeof(Veldevik.Parent.App.Droid.ShareImageClass))]
 
 namespace Veldevik.Parent.App.Droid
@@ -20,7 +18,6 @@ namespace Veldevik.Parent.App.Droid
             {
                 Intent shareIntent = new Intent(Intent.ActionSend);
                 shareIntent.SetType("image/jpeg");
-                ImageLoaderSourceHandler img = new ImageLoaderSourceHandler();
                 Bitmap bmp = BitmapFactory.DecodeByteArray(imageData, 0, imageData.Length);
 
              

@@ -33,9 +33,6 @@ namespace Xamarin.Forms.Platform.Android
 
         protected virtual void OnElementChanged(ElementChangedEventArgs<Entry> e) { }
     }
-
-    /// <summary>Loads images for native views; nothing here needs more than its existence.</summary>
-    public class ImageLoaderSourceHandler { }
 }
 
 namespace Xamarin.Forms

@@ -210,8 +210,8 @@ namespace Paynetz.model
             // The signature covers only login, password, type, prodid, txnid, amount and currency,
             // in this exact order; changing the order or values changes the hash.
             String[] p = { config.Login, config.Password, "NBFundTransfer", parammap["prodid"], TransactionId, Amount, "INR" };
-            String Signature = GenerateSignature(p, config.ReqHashKey);
-            parammap.Add("signature", Signature);
+            String signature = GenerateSignature(p, config.ReqHashKey);
+            parammap.Add("signature", signature);
 
             return parammap;
         }
@@ -227,13 +227,13 @@ namespace Paynetz.model
             {
                 txt += p[i];
             }
-            var dataBtyes = Encoding.UTF8.GetBytes(txt);
+            var dataBytes = Encoding.UTF8.GetBytes(txt);
             // A null salt makes GetBytes throw, so ReqHashKey must be set before processPayment.
             byte[] keyBytes = Encoding.UTF8.GetBytes(salt);
             var macAlg =
                 PCLCrypto.WinRTCrypto.MacAlgorithmProvider.OpenAlgorithm(PCLCrypto.MacAlgorithm.HmacSha512);
             var hash = macAlg.CreateHash(keyBytes);
-            hash.Append(dataBtyes);
+            hash.Append(dataBytes);
             byte[] sig = hash.GetValueAndReset();
             StringBuilder sb = new StringBuilder();
             foreach (byte b in sig)
