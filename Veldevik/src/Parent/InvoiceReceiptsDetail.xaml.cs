@@ -33,10 +33,10 @@ namespace Veldevik.Parent
         public InvoiceReceiptsDetail(List<PortalInvoiceFeeItemDetailList> receiptDetails)
         {
             InitializeComponent();
-            setInvoiceReceiptsListItemsSource(receiptDetails);
+            SetInvoiceReceiptsListItemsSource(receiptDetails);
         }
 
-        private void setInvoiceReceiptsListItemsSource(List<PortalInvoiceFeeItemDetailList> receiptDetails)
+        private void SetInvoiceReceiptsListItemsSource(List<PortalInvoiceFeeItemDetailList> receiptDetails)
         {
             for (int i = 0; i < receiptDetails.Count; i++)
             {
