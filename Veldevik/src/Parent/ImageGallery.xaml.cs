@@ -265,7 +265,7 @@ namespace Veldevik.Parent
                         HeightRequest = 80,
                         Aspect = Aspect.Fill,
                     };
-                    // The tap parameter is the item's byte array; item without bytes are skipped
+                    // The tap parameter is the item's byte array; items without bytes are skipped
                     // by the null check in the handler.
                     tapGestureImageDownload.CommandParameter = item.Image;
                     objImage.GestureRecognizers.Add(tapGestureImageDownload);
